@@ -1,0 +1,3 @@
+namespace PriroTia.Chorus.InteroperationBaseline.MessageNameMatching
+{
+}
