@@ -86,7 +86,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  behaviors);
             // The ticket reuses the describer's Id, ParameterType and ReturnType. That shared Id
             // is what later lets UnregisterSubscriber(ticket) find this describer.
-            var st = new SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
+            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
             // The cast reads Id through the base SubscriberTicket type, the same type
             // UnregisterSubscriber(SubscriberTicket) reads it through.
@@ -104,7 +104,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
                 GetMessageNameCommonMatchingHelper(messageName, messageNameMatching), handler,
                  behaviors);
-            var st = new SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
+            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -118,7 +118,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
                 GetMessageNamePrecisionMatchingHelper(messageName), handler,
                  behaviors);
-            var st = new SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
+            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -132,7 +132,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
                 messageNameAllMatchingHelper, handler,
                  behaviors);
-            var st = new SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
+            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -143,7 +143,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
                 messageNameMatchingHelper, handler,
                  behaviors);
-            var st = new SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
+            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -154,7 +154,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
                 GetMessageNameCommonMatchingHelper(messageName, messageNameMatching), handler,
                  behaviors);
-            var st = new SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
+            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -165,7 +165,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
                 GetMessageNamePrecisionMatchingHelper(messageName), handler,
                  behaviors);
-            var st = new SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
+            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -176,7 +176,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
                 messageNameAllMatchingHelper, handler,
                  behaviors);
-            var st = new SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
+            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -191,7 +191,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
                 messageNameMatchingHelper, handler,
                  null);
-            var st = new SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
+            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -202,7 +202,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
                 GetMessageNameCommonMatchingHelper(messageName, messageNameMatching), handler,
                  null);
-            var st = new SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
+            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -213,7 +213,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
                 GetMessageNamePrecisionMatchingHelper(messageName), handler,
                  null);
-            var st = new SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
+            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -224,7 +224,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
                 messageNameAllMatchingHelper, handler,
                  null);
-            var st = new SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
+            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -235,7 +235,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
                 messageNameMatchingHelper, handler,
                  null);
-            var st = new SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
+            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -246,7 +246,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
                 GetMessageNameCommonMatchingHelper(messageName, messageNameMatching), handler,
                  null);
-            var st = new SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
+            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -257,7 +257,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
                 GetMessageNamePrecisionMatchingHelper(messageName), handler,
                  null);
-            var st = new SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
+            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -267,7 +267,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
         {
             var ms = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
                 messageNameAllMatchingHelper, handler, null);
-            var st = new SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
+            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -366,7 +366,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterProvider<TParameter>(
                 messageNameMatchingHelper, handler,
                  behaviors);
-            var st = new SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
+            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -377,7 +377,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterProvider<TParameter>(
                 GetMessageNameCommonMatchingHelper(messageName, messageNameMatching), handler,
                  behaviors);
-            var st = new SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
+            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -388,7 +388,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterProvider<TParameter>(
                 GetMessageNamePrecisionMatchingHelper(messageName), handler,
                  behaviors);
-            var st = new SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
+            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -399,7 +399,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterProvider<TParameter>(
                 messageNameAllMatchingHelper, handler,
                  behaviors);
-            var st = new SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
+            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -410,7 +410,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameter<TParameter>(
                 messageNameMatchingHelper, handler,
                  behaviors);
-            var st = new SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
+            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -421,7 +421,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameter<TParameter>(
                 GetMessageNameCommonMatchingHelper(messageName, messageNameMatching), handler,
                  behaviors);
-            var st = new SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
+            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -432,7 +432,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameter<TParameter>(
                 GetMessageNamePrecisionMatchingHelper(messageName), handler,
                  behaviors);
-            var st = new SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
+            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -443,7 +443,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameter<TParameter>(
                 messageNameAllMatchingHelper, handler,
                  behaviors);
-            var st = new SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
+            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -454,7 +454,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterProvider<TParameter>(
                 messageNameMatchingHelper, handler,
                  null);
-            var st = new SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
+            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -465,7 +465,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterProvider<TParameter>(
                 GetMessageNameCommonMatchingHelper(messageName, messageNameMatching), handler,
                  null);
-            var st = new SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
+            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -476,7 +476,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterProvider<TParameter>(
                 GetMessageNamePrecisionMatchingHelper(messageName), handler,
                  null);
-            var st = new SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
+            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -487,7 +487,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameterProvider<TParameter>(
                 messageNameAllMatchingHelper, handler,
                  null);
-            var st = new SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
+            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -498,7 +498,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameter<TParameter>(
                 messageNameMatchingHelper, handler,
                  null);
-            var st = new SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
+            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -509,7 +509,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameter<TParameter>(
                 GetMessageNameCommonMatchingHelper(messageName, messageNameMatching), handler,
                  null);
-            var st = new SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
+            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -520,7 +520,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var ms = new SubscriberDescriberWithParameter<TParameter>(
                 GetMessageNamePrecisionMatchingHelper(messageName), handler,
                  null);
-            var st = new SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
+            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;
@@ -530,7 +530,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
         {
             var ms = new SubscriberDescriberWithParameter<TParameter>(
                 messageNameAllMatchingHelper, handler, null);
-            var st = new SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
+            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
             subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
             return st;

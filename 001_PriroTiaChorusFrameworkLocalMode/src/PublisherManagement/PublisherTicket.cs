@@ -10,7 +10,7 @@ namespace PriroTia.Chorus.Framework.LocalMode.PublisherManagement
     /// </summary>
     internal class PublisherTicket<TParameter> : PriroTia.Chorus.Interoperation.LocalMode.PublisherTicket<TParameter>
     {
-        internal PublisherTicket(Guid id, PublisherBehaviorCollection behaviors, Executor<TParameter> executor)
+        internal PublisherTicket(Guid id, PublisherBehaviorCollection behaviors, PriroTia.Chorus.InteroperationBaseline.Executor<TParameter> executor)
             : base(id, behaviors, executor)
         { }
     }
@@ -20,7 +20,7 @@ namespace PriroTia.Chorus.Framework.LocalMode.PublisherManagement
     /// </summary>
     internal class PublisherTicket<TParameter, TReturn> : PriroTia.Chorus.Interoperation.LocalMode.PublisherTicket<TParameter, TReturn>
     {
-        internal PublisherTicket(Guid id, PublisherBehaviorCollection behaviors, Executor<TParameter, TReturn> executor)
+        internal PublisherTicket(Guid id, PublisherBehaviorCollection behaviors, PriroTia.Chorus.InteroperationBaseline.Executor<TParameter, TReturn> executor)
             : base(id, behaviors, executor)
         { }
     }

@@ -46,20 +46,20 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
         RunningStatus runningStatus;
 
         /// <summary>
-        /// Cancelled is final: no later status replaces it.
+        /// Canceled is final: no later status replaces it.
         /// </summary>
         public void ApplyRunningStatus(RunningStatus status)
         {
-            if (runningStatus != RunningStatus.Cancelled)
+            if (runningStatus != RunningStatus.Canceled)
                 runningStatus = status;
         }
 
         /// <summary>
-        /// Only a subscriber still Waiting becomes Skipped; one that already ran keeps its status.
+        /// Only a subscriber still WaitingForRunning becomes Skipped; one that already ran keeps its status.
         /// </summary>
         public void ApplyRunningStatusToSkipped()
         {
-            if (runningStatus == RunningStatus.Waiting)
+            if (runningStatus == RunningStatus.WaitingForRunning)
                 runningStatus = RunningStatus.Skipped;
         }
 

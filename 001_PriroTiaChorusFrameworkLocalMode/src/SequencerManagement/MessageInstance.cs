@@ -226,18 +226,18 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
 
                         switch (subscriber.ParallelRunning.Mode)
                         {
-                            case SubscriberParallelRunningMode.CancellableMultiThread:
+                            case SubscriberParallelRunningMode.CancellableMultithread:
                                 var s2 = new CancellableMultithreadSubscriber(subscriber, null, runningResult, runSingleSubscriber);
                                 var task2 = s2.CreateTask(messageId, parameter, cancellationTokenSource);
                                 runningResult.AddSubscriberTask(task2);
                                 break;
-                            case SubscriberParallelRunningMode.SingleThread:
-                            case SubscriberParallelRunningMode.ForceNormal:
+                            case SubscriberParallelRunningMode.Default:
+                            case SubscriberParallelRunningMode.ForceInPublisherThread:
                                 normalExecutingSubscribers.Add(subscriber);
                                 break;
-                            case SubscriberParallelRunningMode.ForbiddenAsPostSubscriber:
+                            case SubscriberParallelRunningMode.PostMultithread:
                                 throw new NotSupportedException(Properties.Resources.ExceptionText_Internal_PostSubsciberInNormalPool);
-                            case SubscriberParallelRunningMode.MultiThread:
+                            case SubscriberParallelRunningMode.SimpleMultithread:
                                 var s3 = new MultiThreadSubscriber(subscriber, null, runningResult, runSingleSubscriber);
                                 var task3 = s3.CreateTask(messageId, parameter, cancellationTokenSource);
                                 runningResult.AddSubscriberTask(task3);
@@ -679,7 +679,7 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                         trackingSubscribers.Add(j.Id,
                             new LocalTrackingItemInternal(j.Id, j.ParameterType, j.ReturnType,
                                 trackingIncludeEntityDeepCopy, trackingIncludeEntityShadow, trackingIncludeSubscriberBehaviors,
-                                j.Behaviors, RunningStatus.Waiting));
+                                j.Behaviors, RunningStatus.WaitingForRunning));
                         trackingItemSort.Add(j.Id);
                     }
                 }
@@ -693,7 +693,7 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                         trackingSubscribers.Add(j.Id,
                             new LocalTrackingItemInternal(j.Id, j.ParameterType, j.ReturnType,
                                 trackingIncludeEntityDeepCopy, trackingIncludeEntityShadow, trackingIncludeSubscriberBehaviors,
-                                j.Behaviors, RunningStatus.Waiting_LeftAsPostSubscriber));
+                                j.Behaviors, RunningStatus.Post));
                         trackingItemSort.Add(j.Id);
                     }
                 }
@@ -785,7 +785,7 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                         LocalTrackingItemInternal tracking;
                         switch (subscriber.ParallelRunning.Mode)
                         {
-                            case SubscriberParallelRunningMode.CancellableMultiThread:
+                            case SubscriberParallelRunningMode.CancellableMultithread:
                                 // These tasks get their own tracking item, so a cancellation can
                                 // record the Canceled status. Inline subscribers are tracked
                                 // through RunSingleWithTracking.
@@ -794,13 +794,13 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                                 var task2 = s2.CreateTask(messageId, parameter, cancellationTokenSource);
                                 runningResult.AddSubscriberTask(task2);
                                 break;
-                            case SubscriberParallelRunningMode.SingleThread:
-                            case SubscriberParallelRunningMode.ForceNormal:
+                            case SubscriberParallelRunningMode.Default:
+                            case SubscriberParallelRunningMode.ForceInPublisherThread:
                                 normalExecutingSubscribers.Add(subscriber);
                                 break;
-                            case SubscriberParallelRunningMode.ForbiddenAsPostSubscriber:
+                            case SubscriberParallelRunningMode.PostMultithread:
                                 throw new NotSupportedException(Properties.Resources.ExceptionText_Internal_PostSubsciberInNormalPool);
-                            case SubscriberParallelRunningMode.MultiThread:
+                            case SubscriberParallelRunningMode.SimpleMultithread:
                                 tracking = trackingSubscribers != null ? trackingSubscribers[subscriber.Id] : null;
                                 var s3 = new MultiThreadSubscriber(subscriber, tracking, runningResult, runSingleSubscriber);
                                 var task3 = s3.CreateTask(messageId, parameter, cancellationTokenSource);
@@ -878,7 +878,7 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                 try
                 {
                     tracking.ApplyParameter(parameter);
-                    tracking.ApplyRunningStatus(RunningStatus.Executing);
+                    tracking.ApplyRunningStatus(RunningStatus.Running);
                     tracking.ApplyEntryTime(DateTime.Now);
                     result = RunSingleWithTrackingInternal(subscriber, parameter, ref finished, ref error);
                     // The result is assigned before returning, so finally records the actual
@@ -889,18 +889,18 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                 {
                     tracking.ApplyExitTime(DateTime.Now);
                     tracking.ApplyReturn(result);
-                    // The status checks run in order: a finished subscriber counts as Succeeded
+                    // The status checks run in order: a finished subscriber counts as DoneAndFinished
                     // even if it also reported an error. If it neither finished nor failed, it
                     // simply passed the message on.
                     if (finished)
-                        tracking.ApplyRunningStatus(RunningStatus.Succeeded);
+                        tracking.ApplyRunningStatus(RunningStatus.DoneAndFinished);
                     else if (error)
                     {
-                        tracking.ApplyRunningStatus(RunningStatus.Failed);
+                        tracking.ApplyRunningStatus(RunningStatus.Error);
                         tracking.ApplyException(subscriber.Firer.Exception);
                     }
                     else
-                        tracking.ApplyRunningStatus(RunningStatus.Passed);
+                        tracking.ApplyRunningStatus(RunningStatus.DoneButNotFinished);
                 }
             }
             else
@@ -945,16 +945,16 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                 try
                 {
                     tracking.ApplyParameter(p);
-                    tracking.ApplyRunningStatus(RunningStatus.Executing);
+                    tracking.ApplyRunningStatus(RunningStatus.Running);
                     tracking.ApplyEntryTime(DateTime.Now);
                     PostSubscriberWithTrackingInternal(subscriber, p);
                 }
                 finally
                 {
                     tracking.ApplyExitTime(DateTime.Now);
-                    // A post-subscriber is always marked Succeeded, even when it threw or reported
+                    // A post-subscriber is always marked DoneAndFinished, even when it threw or reported
                     // an error.
-                    tracking.ApplyRunningStatus(RunningStatus.Succeeded);
+                    tracking.ApplyRunningStatus(RunningStatus.DoneAndFinished);
                 }
             }
             else

@@ -5,7 +5,7 @@ using PriroTia.Chorus.Interoperation.LocalMode;
 using PriroTia.Chorus.InteroperationBaseline;
 using PriroTia.Chorus.Framework.LocalMode.PublisherManagement;
 using PriroTia.Chorus.Framework.LocalMode.SubscriberManagement;
-using TrackingDictionary = System.Collections.Generic.Dictionary<System.Guid, PriroTia.Chorus.Framework.LocalMode.LocalTrackingItemInternal>;
+using TrackingDictionary = System.Collections.Generic.Dictionary<System.Guid, PriroTia.Chorus.Framework.LocalMode.SequencerManagement.LocalTrackingItemInternal>;
 using TrackingSort = System.Collections.Generic.List<System.Guid>;
 
 namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement

@@ -118,16 +118,16 @@ namespace PriroTia.Chorus.Framework.LocalMode.SubscriberManagement
                 if (behaviorSorted.ContainsKey(typeof(SubscriberParallelRunningBehavior)))
                 {
                     ParallelRunning = (SubscriberParallelRunningBehavior)behaviorSorted[typeof(SubscriberParallelRunningBehavior)];
-                    // Return-after-entrance is downgraded to plain parallel when force execution
+                    // CancellableMultithread is downgraded to SimpleMultithread when force execution
                     // is on.
-                    if (ParallelRunning.Mode == SubscriberParallelRunningMode.ReturnAfterEntrance)
+                    if (ParallelRunning.Mode == SubscriberParallelRunningMode.CancellableMultithread)
                     {
                         if (ForceExecuting)
-                            ParallelRunning = new SubscriberParallelRunningBehavior(SubscriberParallelRunningMode.Parallel);
+                            ParallelRunning = new SubscriberParallelRunningBehavior(SubscriberParallelRunningMode.SimpleMultithread);
                     }
-                    else if (ParallelRunning.Mode == SubscriberParallelRunningMode.PostSubscriber)
+                    else if (ParallelRunning.Mode == SubscriberParallelRunningMode.PostMultithread)
                     {
-                        // Post-subscriber mode also turns force execution on, even without a
+                        // PostMultithread mode also turns force execution on, even without a
                         // force-execution behavior.
                         PostSubscriber = true;
                         ForceExecuting = true;
@@ -135,9 +135,9 @@ namespace PriroTia.Chorus.Framework.LocalMode.SubscriberManagement
                 }
                 else
                 {
-                    // Sequential is the default whenever behaviors are given but none sets
+                    // Default is the mode whenever behaviors are given but none sets
                     // parallel running.
-                    ParallelRunning = new SubscriberParallelRunningBehavior(SubscriberParallelRunningMode.Sequential);
+                    ParallelRunning = new SubscriberParallelRunningBehavior(SubscriberParallelRunningMode.Default);
                 }
                 #endregion
                 #region SubscriberDealingResultCheckHelperBehavior
@@ -190,7 +190,7 @@ namespace PriroTia.Chorus.Framework.LocalMode.SubscriberManagement
             }
             else
             {
-                ParallelRunning = new SubscriberParallelRunningBehavior(SubscriberParallelRunningMode.Sequential);
+                ParallelRunning = new SubscriberParallelRunningBehavior(SubscriberParallelRunningMode.Default);
                 DealingResult = new SubscriberDealingResultCheckHelperDefaultBehavior();
             }
         }

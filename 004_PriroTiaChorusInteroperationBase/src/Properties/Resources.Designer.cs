@@ -1,0 +1,36 @@
+namespace PriroTia.Chorus.InteroperationBaseline.Properties {
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    internal class Resources {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        internal Resources() {
+        }
+        
+        /// <summary>
+        ///   Returns the cached ResourceManager instance used by this class.
+        /// </summary>
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("PriroTia.Chorus.InteroperationBaseline.Properties.Resources", typeof(Resources).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to This constructor does not take the CancellableMultithread mode. Use the constructor with a cancellation handler instead..
+        /// </summary>
+        internal static string SubscriberParallelRunningBehavior_Constructor_NotForCanceling {
+            get {
+                return ResourceManager.GetString("SubscriberParallelRunningBehavior_Constructor_NotForCanceling");
+            }
+        }
+    }
+}
