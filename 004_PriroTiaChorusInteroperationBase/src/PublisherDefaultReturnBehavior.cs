@@ -1,3 +1,5 @@
+using System;
+
 namespace PriroTia.Chorus.InteroperationBaseline
 {
     /// <summary>
@@ -32,6 +34,16 @@ namespace PriroTia.Chorus.InteroperationBaseline
                 return "Default return: null.";
             else
                 return "Default return: " + DefaultReturn.ToString() + ".";
+        }
+
+        /// <summary>
+        /// Gets the type where this behavior registered. This value can not be changed.
+        /// </summary>
+        public override Type BehaviorType
+        {
+            // Sealed to this base type so that the generic default return behavior is looked up
+            // under the same key.
+            get { return typeof(PublisherDefaultReturnBehavior); }
         }
     }
 }
