@@ -657,11 +657,13 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
 
         private void PrepareTrackingPool()//Will only be called when some kind of tracking will be running.
         {
-            // This is reached only when subscribers exist. So if trackingIncludeSubscribers is on,
-            // trackingSubscribers is never null by the time the loops below add to it.
+            // The package is needed by every tracked run, even one with no subscribers. The
+            // per-subscriber pool is built only when subscribers exist, so if
+            // trackingIncludeSubscribers is on, trackingSubscribers is never null by the time the
+            // loops below add to it.
+            trackingPackage = new MessageInstanceTrackingProviderPackage();
             if (subscribers != null || postSubscribers != null)
             {
-                trackingPackage = new MessageInstanceTrackingProviderPackage();
                 // Without subscriber tracking, only the package is created. trackingSubscribers
                 // stays null, and the per-subscriber paths check for that.
                 if (!trackingIncludeSubscribers) return;
