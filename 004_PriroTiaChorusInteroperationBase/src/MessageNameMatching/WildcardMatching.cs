@@ -5,12 +5,9 @@ namespace PriroTia.Chorus.InteroperationBaseline.MessageNameMatching
     /// <summary>
     /// Matches a message name with its MyMessageName as wildcard, where * stands for any run of characters and ? for one character.
     /// </summary>
-    public class WildcardMatching : MatchingHelper
+    public class WildcardMatching : RegularExpressionMatching
     {
-        /// <summary>
-        /// Stays null until MyMessageName is set, so Match returns false before then.
-        /// </summary>
-        private Regex regex;
+        private string wildcard;
 
         /// <summary>
         /// Gets the wildcard string used to match a message name.
@@ -19,25 +16,15 @@ namespace PriroTia.Chorus.InteroperationBaseline.MessageNameMatching
         {
             get
             {
-                return base.MyMessageName;
+                return wildcard;
             }
             set
             {
-                base.MyMessageName = value;
-                // The wildcard is turned into a regular expression anchored at both ends, so it
-                // must match the whole message name.
-                regex = new Regex("^" + Regex.Escape(value).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.Compiled);
+                wildcard = value;
+                // The wildcard is handed to the regular expression matching as a pattern anchored
+                // at both ends, so it must match the whole message name.
+                base.MyMessageName = "^" + Regex.Escape(value).Replace(@"\*", ".*").Replace(@"\?", ".") + "$";
             }
-        }
-
-        /// <summary>
-        /// Matchs a message with MyMessageName string as wildcard.
-        /// </summary>
-        /// <param name="messageName">The message name which will be matched.</param>
-        /// <returns>true if matched, otherwise false.</returns>
-        public override bool Match(string messageName)
-        {
-            return (regex != null && regex.IsMatch(messageName));
         }
 
         /// <summary>
