@@ -101,6 +101,33 @@ namespace PriroTia.Chorus.Tests
             Assert.NotNull(seen.EntryTime);
             Assert.Equal(new[] { RunningStatus.DoneButNotFinished, RunningStatus.Running, RunningStatus.Post },
                 seen.Items.Select(i => i.RunningStatus));
+
+            // Behaviors stay tracked after another tracked subscriber is removed.
+            var withBehaviors = new SubscriberBehaviorCollection(new LocalSubscriberTracking(false, true, true, EntityTrackingMode.NotIncluded));
+            var removed = framework.RegisterSubscriber<int, string>(p => null, "behaviors", withBehaviors);
+            framework.RegisterSubscriber<int, string>((p, provider) => { seen = ((LocalModeInstanceServiceProvider)provider).TrackingProvider; return "ok"; }, "behaviors", withBehaviors);
+            var tracked = framework.RegisterPublisher<int, string>("behaviors",
+                new PublisherBehaviorCollection(new LocalPublisherTracking(false, true, false, EntityTrackingMode.NotIncluded)));
+            framework.UnregisterSubscriber(removed);
+            Assert.Equal("ok", tracked.Executor.ExecuteWithProvider(0).InstanceReturn);
+            Assert.Same(withBehaviors, Assert.Single(seen.Items).SubscriberBehaviors);
+
+            // A tracked post subscriber still runs when the publisher throws after posting it.
+            var posted = new ManualResetEventSlim();
+            framework.RegisterVoidSubscriber<int>((p, provider) => posted.Set(), "throwing",
+                new SubscriberBehaviorCollection(new SubscriberParallelRunningBehavior(SubscriberParallelRunningMode.PostMultithread),
+                    new LocalSubscriberTracking(false, false, false, EntityTrackingMode.NotIncluded)));
+            var throwing = framework.RegisterPublisher<int, int>("throwing", new PublisherBehaviorCollection(new ThrowingReturn()));
+            Assert.Throws<InvalidOperationException>(() => throwing.Executor.Execute(0));
+            Assert.True(posted.Wait(Bound));
+        }
+
+        private class ThrowingReturn : PublisherReturnTypeConverterBehavior
+        {
+            public override object Convert(object value)
+            {
+                throw new InvalidOperationException("convert");
+            }
         }
 
         [Fact]
@@ -123,6 +150,29 @@ namespace PriroTia.Chorus.Tests
             Assert.True(cancelled.IsSet);
             Assert.NotEqual(Guid.Empty, cancelledId);
             Assert.Equal(seenId, cancelledId);
+
+            // The subscriber that finishes the message is not cancelled itself.
+            bool selfCancelled = false;
+            framework.RegisterSubscriber<int, string>(p => "mine", "self", new SubscriberBehaviorCollection(new SubscriberParallelRunningBehavior(id => selfCancelled = true)));
+            framework.RegisterSubscriber<int, string>(p => null, "self");
+            var own = framework.RegisterPublisher<int, string>("self",
+                new PublisherBehaviorCollection(new LocalPublisherTracking(false, true, false, EntityTrackingMode.NotIncluded))).Executor.ExecuteWithProvider(0);
+            Assert.Equal("mine", own.InstanceReturn);
+            Assert.False(selfCancelled);
+            Assert.Equal(RunningStatus.DoneAndFinished, ((LocalModeInstanceServiceProvider)own.InstanceServiceProvider).TrackingProvider.Items[0].RunningStatus);
+
+            // Parallel subscribers still queued when the message finishes never run.
+            var gate = new ManualResetEventSlim();
+            var blockerStarted = new ManualResetEventSlim();
+            int queuedRuns = 0;
+            var blocking = new SubscriberBehaviorCollection(new SubscriberParallelRunningBehavior(id => gate.Set()));
+            for (int i = 0; i < 16; i++)
+                framework.RegisterSubscriber<int, string>(p => { blockerStarted.Set(); gate.Wait(Bound); return null; }, "queued", blocking);
+            framework.RegisterSubscriber<int, string>(p => { Interlocked.Increment(ref queuedRuns); return null; }, "queued",
+                new SubscriberBehaviorCollection(new SubscriberParallelRunningBehavior(SubscriberParallelRunningMode.SimpleMultithread)));
+            framework.RegisterSubscriber<int, string>(p => blockerStarted.Wait(Bound) ? "first" : "timeout", "queued");
+            Assert.Equal("first", framework.RegisterPublisher<int, string>("queued").Executor.Execute(0));
+            Assert.Equal(0, queuedRuns);
         }
 
         [Fact]

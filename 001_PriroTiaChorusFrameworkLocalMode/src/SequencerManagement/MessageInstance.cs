@@ -49,31 +49,40 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
             else
                 latestResult = RunWithoutTracking(latestResult, ref succeeded);
 
-            // The return converter runs even when nothing succeeded, but its output is then
-            // replaced by DefaultReturn.
-            if (publisherDescriber.ReturnTypeConverter != null)
-                latestResult = publisherDescriber.ReturnTypeConverter.Convert(latestResult);
-
-            // If no subscriber finished the message, the publisher gets DefaultReturn.
-            if (!succeeded)
-                latestResult = publisherDescriber.DefaultReturn;
-
-            // A null result for a value-type return becomes default(T). The caller can then unbox
-            // it without a NullReferenceException.
-            if (latestResult == null && publisherDescriber.ReturnType != null && publisherDescriber.ReturnType.IsValueType)
-                latestResult = Activator.CreateInstance(publisherDescriber.ReturnType);
-
-            if (trackingEnable)
+            // PublisherReturned is set even when this part throws, so a tracked post-subscriber
+            // waiting for it does not poll forever.
+            try
             {
-                trackingPackage.ExitTime = DateTime.Now;
-                if (latestResult != null)
+                // The return converter runs even when nothing succeeded, but its output is then
+                // replaced by DefaultReturn.
+                if (publisherDescriber.ReturnTypeConverter != null)
+                    latestResult = publisherDescriber.ReturnTypeConverter.Convert(latestResult);
+
+                // If no subscriber finished the message, the publisher gets DefaultReturn.
+                if (!succeeded)
+                    latestResult = publisherDescriber.DefaultReturn;
+
+                // A null result for a value-type return becomes default(T). The caller can then unbox
+                // it without a NullReferenceException.
+                if (latestResult == null && publisherDescriber.ReturnType != null && publisherDescriber.ReturnType.IsValueType)
+                    latestResult = Activator.CreateInstance(publisherDescriber.ReturnType);
+
+                if (trackingEnable)
                 {
-                    if (trackingIncludeEntityDeepCopyByPostSubscriber)
-                        trackingPackage.PublisherReturnDeepCopy = DeepCopy.Clone(latestResult);
-                    if (trackingIncludeEntityShadowByPostSubscriber)
-                        trackingPackage.PublisherReturnShadow = latestResult;
+                    trackingPackage.ExitTime = DateTime.Now;
+                    if (latestResult != null)
+                    {
+                        if (trackingIncludeEntityDeepCopyByPostSubscriber)
+                            trackingPackage.PublisherReturnDeepCopy = DeepCopy.Clone(latestResult);
+                        if (trackingIncludeEntityShadowByPostSubscriber)
+                            trackingPackage.PublisherReturnShadow = latestResult;
+                    }
                 }
-                trackingPackage.PublisherReturned = true;
+            }
+            finally
+            {
+                if (trackingEnable)
+                    trackingPackage.PublisherReturned = true;
             }
 
             return latestResult;
@@ -159,8 +168,15 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                     if (SubscriberTasks.Count == 0)
                         return;
                     // Task.WaitAll throws an AggregateException if any task faulted or was
-                    // cancelled. A task cancelled before it started therefore surfaces here.
-                    Task.WaitAll(SubscriberTasks.ToArray());
+                    // cancelled. A task cancelled before it started is not an error, so only a
+                    // faulted task surfaces here.
+                    try
+                    {
+                        Task.WaitAll(SubscriberTasks.ToArray());
+                    }
+                    catch (AggregateException) when (!SubscriberTasks.Any(i => i.IsFaulted))
+                    {
+                    }
                 }
             }
 
@@ -313,25 +329,25 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                     tokenSource.Token.Register(new Action(delegate () { Cancel(messageId); }));
                     running = true;
                     result = runSingleSubscriber(SubscriberDescriber, parameter, ref finished);
-                    // After the subscriber returns, running stays true only when it finished the
-                    // message. A later cancellation then reaches HandlerForCanceling only for a
-                    // subscriber still marked running.
-                    running = finished;
+                    // Once the subscriber has returned it is no longer running, so a later
+                    // cancellation, its own included, reaches neither HandlerForCanceling nor its
+                    // tracking.
+                    running = false;
                     if (finished)
                     {
                         ResultBox.SetResult(result);
                         // Cancelling the shared source fires Cancel on every registered sibling
                         // task. A task not yet started is cancelled by the token passed to
-                        // StartNew, and never runs.
+                        // StartNew, and never runs, unless its subscriber is force-executing.
                         tokenSource.Cancel();
                     }
-                }), tokenSource);
+                }), tokenSource, SubscriberDescriber.ForceExecuting ? CancellationToken.None : tokenSource.Token);
             }
 
             public void Cancel(Guid messageId)
             {
                 InternalCancel(messageId);
-                if (Tracking != null)
+                if (Tracking != null && running)
                     Tracking.ApplyRunningStatus(RunningStatus.Canceled);
             }
 
@@ -542,24 +558,30 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                 parameter = publisherDescriber.ParameterTypeConverter.Convert(parameter);
 
             var actualReturn = RunWithTracking(parameter, ref succeeded);
-            if (publisherDescriber.ReturnTypeConverter != null)
-                actualReturn = publisherDescriber.ReturnTypeConverter.Convert(actualReturn);
-
-            if (!succeeded)
-                actualReturn = publisherDescriber.DefaultReturn;
-
-            if (actualReturn == null && publisherDescriber.ReturnType != null && publisherDescriber.ReturnType.IsValueType)
-                actualReturn = Activator.CreateInstance(publisherDescriber.ReturnType);
-
-            trackingPackage.ExitTime = DateTime.Now;
-            if (actualReturn != null)
+            try
             {
-                if (trackingIncludeEntityDeepCopyByPostSubscriber)
-                    trackingPackage.PublisherReturnDeepCopy = DeepCopy.Clone(actualReturn);
-                if (trackingIncludeEntityShadowByPostSubscriber)
-                    trackingPackage.PublisherReturnShadow = actualReturn;
+                if (publisherDescriber.ReturnTypeConverter != null)
+                    actualReturn = publisherDescriber.ReturnTypeConverter.Convert(actualReturn);
+
+                if (!succeeded)
+                    actualReturn = publisherDescriber.DefaultReturn;
+
+                if (actualReturn == null && publisherDescriber.ReturnType != null && publisherDescriber.ReturnType.IsValueType)
+                    actualReturn = Activator.CreateInstance(publisherDescriber.ReturnType);
+
+                trackingPackage.ExitTime = DateTime.Now;
+                if (actualReturn != null)
+                {
+                    if (trackingIncludeEntityDeepCopyByPostSubscriber)
+                        trackingPackage.PublisherReturnDeepCopy = DeepCopy.Clone(actualReturn);
+                    if (trackingIncludeEntityShadowByPostSubscriber)
+                        trackingPackage.PublisherReturnShadow = actualReturn;
+                }
             }
-            trackingPackage.PublisherReturned = true;
+            finally
+            {
+                trackingPackage.PublisherReturned = true;
+            }
 
             return new InternalReturnWithInstanceServiceProvider(new LocalModeInstanceServiceProvider(messageId, messageName, null), actualReturn);
         }
@@ -593,27 +615,33 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                 parameter = publisherDescriber.ParameterTypeConverter.Convert(parameter);
 
             var actualReturn = RunWithTracking(parameter, ref succeeded);
-            if (publisherDescriber.ReturnTypeConverter != null)
-                actualReturn = publisherDescriber.ReturnTypeConverter.Convert(actualReturn);
-
-            if (!succeeded)
-                actualReturn = publisherDescriber.DefaultReturn;
-
-            if (actualReturn == null && publisherDescriber.ReturnType != null && publisherDescriber.ReturnType.IsValueType)
-                actualReturn = Activator.CreateInstance(publisherDescriber.ReturnType);
-
-            trackingPackage.ExitTime = DateTime.Now;
-            if (actualReturn != null)
+            try
             {
-                // Unlike the other paths, the return value is captured under the same deep-copy
-                // and shadow flags as the parameter, because GenerateProvider reads both from the
-                // same pair.
-                if (trackingIncludeEntityDeepCopy)
-                    trackingPackage.PublisherReturnDeepCopy = DeepCopy.Clone(actualReturn);
-                if (trackingIncludeEntityShadow)
-                    trackingPackage.PublisherReturnShadow = actualReturn;
+                if (publisherDescriber.ReturnTypeConverter != null)
+                    actualReturn = publisherDescriber.ReturnTypeConverter.Convert(actualReturn);
+
+                if (!succeeded)
+                    actualReturn = publisherDescriber.DefaultReturn;
+
+                if (actualReturn == null && publisherDescriber.ReturnType != null && publisherDescriber.ReturnType.IsValueType)
+                    actualReturn = Activator.CreateInstance(publisherDescriber.ReturnType);
+
+                trackingPackage.ExitTime = DateTime.Now;
+                if (actualReturn != null)
+                {
+                    // Unlike the other paths, the return value is captured under the same deep-copy
+                    // and shadow flags as the parameter, because GenerateProvider reads both from the
+                    // same pair.
+                    if (trackingIncludeEntityDeepCopy)
+                        trackingPackage.PublisherReturnDeepCopy = DeepCopy.Clone(actualReturn);
+                    if (trackingIncludeEntityShadow)
+                        trackingPackage.PublisherReturnShadow = actualReturn;
+                }
             }
-            trackingPackage.PublisherReturned = true;
+            finally
+            {
+                trackingPackage.PublisherReturned = true;
+            }
 
             LocalModeInstanceServiceProvider providerToReturn = null;
             // The provider carries the same kind of entity capture that was switched on above:
@@ -926,8 +954,8 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                         // Post-subscribers start on their own threads before the publisher path
                         // finishes, so a tracking-enabled provider subscriber polls every 50 ms
                         // until PublisherReturned is set. This keeps its tracking view from being
-                        // built before the publisher's exit time and return are recorded. If
-                        // PublisherReturned is never set, this loop does not end.
+                        // built before the publisher's exit time and return are recorded. The
+                        // publisher path sets PublisherReturned even when it throws.
                         while (!trackingPackage.PublisherReturned)
                             System.Threading.Thread.Sleep(50);
                     }

@@ -207,7 +207,8 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                 {
                     // Tracking options are only touched when the describer was actually in the
                     // list.
-                    if (subscribers[sequence].Remove(describer))
+                    bool removed = subscribers[sequence].Remove(describer);
+                    if (removed)
                     {
                         //2. Remove from subscriber count.
                         if (trackingEnabled == CheckStatus.Enable && describer.ExecutingTrackingEnabled)
@@ -239,9 +240,8 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                         subscribers.Remove(sequence);
                     }
 
-                    // This entry is removed only when the sequence key was found, whether or not
-                    // the describer itself was in that list.
-                    if (describer.ForceExecuting)
+                    // This entry is removed only when the describer itself was in that list.
+                    if (removed && describer.ForceExecuting)
                     {
                         forceExecutingSubscriberSequences.Remove(sequence);
                     }
@@ -329,6 +329,12 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                             CheckTrackingIncludeSubscribers(skipTrackingIncludeSubscriberBehaviors);
                         }
                     }
+                    // Behaviors left Unknown by a removal are rescanned even when the subscriber
+                    // option was not.
+                    if (!skipTrackingIncludeSubscriberBehaviors && trackingIncludeSubscriberBehaviors == CheckStatus.Unknown)
+                    {
+                        CheckTrackingIncludeSubscriberBehaviors();
+                    }
 
                     //The post subscriber states are checked first, because the non-post states rely on them.
                     if (!skipTrackingIncludeEntityShadow)
@@ -409,7 +415,8 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
         }
 
         /// <summary>
-        /// Behaviors are only rescanned when subscriber tracking turns out Enable. When no handler
+        /// Here behaviors are rescanned only when subscriber tracking turns out Enable; CheckBehavior
+        /// rescans them when this check does not run. When no handler
         /// tracks subscribers, behaviors are forced to Disable as well, matching the add path,
         /// where behaviors are only enabled inside the subscriber check.
         /// </summary>
