@@ -61,9 +61,8 @@ namespace PriroTia.Chorus.InteroperationBaseline
             string a = "Parallel running. Mode = " + Mode.ToString();
             if (HandlerForCanceling == null)
                 return a + ".";
-            // There is no space after "by", so the output reads, for example, ", cancellable
-            // byOwner.Cancel.".
-            string[] b = { a, ", cancellable by", HandlerForCanceling.Method.DeclaringType.Name , ".", HandlerForCanceling.Method.Name , "." };
+            // The output reads, for example, ", cancellable by Owner.Cancel.".
+            string[] b = { a, ", cancellable by ", HandlerForCanceling.Method.DeclaringType.Name , ".", HandlerForCanceling.Method.Name , "." };
             return string.Concat(b);
         }
     }

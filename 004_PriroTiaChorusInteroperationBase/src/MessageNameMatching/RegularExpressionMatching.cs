@@ -23,11 +23,11 @@ namespace PriroTia.Chorus.InteroperationBaseline.MessageNameMatching
             }
             set
             {
-                base.MyMessageName = value;
                 // Compiled on every set; a null value makes the Regex constructor throw
-                // ArgumentNullException after the base value is already stored, and an invalid
-                // pattern throws ArgumentException in the same way.
+                // ArgumentNullException, and an invalid pattern ArgumentException, before the
+                // value is stored, so the name and the rule keep the earlier pattern.
                 regex = new Regex(value, RegexOptions.Compiled);
+                base.MyMessageName = value;
             }
         }
 

@@ -20,10 +20,10 @@ namespace PriroTia.Chorus.InteroperationBaseline.MessageNameMatching
             }
             set
             {
-                wildcard = value;
                 // The wildcard is handed to the regular expression matching as a pattern anchored
                 // at both ends, so it must match the whole message name.
                 base.MyMessageName = "^" + Regex.Escape(value).Replace(@"\*", ".*").Replace(@"\?", ".") + "$";
+                wildcard = value;
             }
         }
 
