@@ -49,40 +49,31 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
             else
                 latestResult = RunWithoutTracking(latestResult, ref succeeded);
 
-            // PublisherReturned is set even when this part throws, so a tracked post-subscriber
-            // waiting for it does not poll forever.
-            try
+            // The return converter runs even when nothing succeeded, but its output is then
+            // replaced by DefaultReturn.
+            if (publisherDescriber.ReturnTypeConverter != null)
+                latestResult = publisherDescriber.ReturnTypeConverter.Convert(latestResult);
+
+            // If no subscriber finished the message, the publisher gets DefaultReturn.
+            if (!succeeded)
+                latestResult = publisherDescriber.DefaultReturn;
+
+            // A null result for a value-type return becomes default(T). The caller can then unbox
+            // it without a NullReferenceException.
+            if (latestResult == null && publisherDescriber.ReturnType != null && publisherDescriber.ReturnType.IsValueType)
+                latestResult = Activator.CreateInstance(publisherDescriber.ReturnType);
+
+            if (trackingEnable)
             {
-                // The return converter runs even when nothing succeeded, but its output is then
-                // replaced by DefaultReturn.
-                if (publisherDescriber.ReturnTypeConverter != null)
-                    latestResult = publisherDescriber.ReturnTypeConverter.Convert(latestResult);
-
-                // If no subscriber finished the message, the publisher gets DefaultReturn.
-                if (!succeeded)
-                    latestResult = publisherDescriber.DefaultReturn;
-
-                // A null result for a value-type return becomes default(T). The caller can then unbox
-                // it without a NullReferenceException.
-                if (latestResult == null && publisherDescriber.ReturnType != null && publisherDescriber.ReturnType.IsValueType)
-                    latestResult = Activator.CreateInstance(publisherDescriber.ReturnType);
-
-                if (trackingEnable)
+                trackingPackage.ExitTime = DateTime.Now;
+                if (latestResult != null)
                 {
-                    trackingPackage.ExitTime = DateTime.Now;
-                    if (latestResult != null)
-                    {
-                        if (trackingIncludeEntityDeepCopyByPostSubscriber)
-                            trackingPackage.PublisherReturnDeepCopy = DeepCopy.Clone(latestResult);
-                        if (trackingIncludeEntityShadowByPostSubscriber)
-                            trackingPackage.PublisherReturnShadow = latestResult;
-                    }
+                    if (trackingIncludeEntityDeepCopyByPostSubscriber)
+                        trackingPackage.PublisherReturnDeepCopy = DeepCopy.Clone(latestResult);
+                    if (trackingIncludeEntityShadowByPostSubscriber)
+                        trackingPackage.PublisherReturnShadow = latestResult;
                 }
-            }
-            finally
-            {
-                if (trackingEnable)
-                    trackingPackage.PublisherReturned = true;
+                trackingPackage.PublisherReturned = true;
             }
 
             return latestResult;
@@ -489,8 +480,14 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
             this.trackingIncludeEntityShadowByPostSubscriber = trackingIncludeEntityShadowByPostSubscriber;
         }
 
+        /// <summary>
+        /// The Sequencer disposes every instance when its run ends, so a publisher path that threw
+        /// still marks PublisherReturned and a tracked post-subscriber waiting for it goes on.
+        /// </summary>
         public void Dispose()
         {
+            if (trackingPackage != null)
+                trackingPackage.PublisherReturned = true;
         }
 
         bool trackingEnable;
@@ -558,30 +555,24 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                 parameter = publisherDescriber.ParameterTypeConverter.Convert(parameter);
 
             var actualReturn = RunWithTracking(parameter, ref succeeded);
-            try
+            if (publisherDescriber.ReturnTypeConverter != null)
+                actualReturn = publisherDescriber.ReturnTypeConverter.Convert(actualReturn);
+
+            if (!succeeded)
+                actualReturn = publisherDescriber.DefaultReturn;
+
+            if (actualReturn == null && publisherDescriber.ReturnType != null && publisherDescriber.ReturnType.IsValueType)
+                actualReturn = Activator.CreateInstance(publisherDescriber.ReturnType);
+
+            trackingPackage.ExitTime = DateTime.Now;
+            if (actualReturn != null)
             {
-                if (publisherDescriber.ReturnTypeConverter != null)
-                    actualReturn = publisherDescriber.ReturnTypeConverter.Convert(actualReturn);
-
-                if (!succeeded)
-                    actualReturn = publisherDescriber.DefaultReturn;
-
-                if (actualReturn == null && publisherDescriber.ReturnType != null && publisherDescriber.ReturnType.IsValueType)
-                    actualReturn = Activator.CreateInstance(publisherDescriber.ReturnType);
-
-                trackingPackage.ExitTime = DateTime.Now;
-                if (actualReturn != null)
-                {
-                    if (trackingIncludeEntityDeepCopyByPostSubscriber)
-                        trackingPackage.PublisherReturnDeepCopy = DeepCopy.Clone(actualReturn);
-                    if (trackingIncludeEntityShadowByPostSubscriber)
-                        trackingPackage.PublisherReturnShadow = actualReturn;
-                }
+                if (trackingIncludeEntityDeepCopyByPostSubscriber)
+                    trackingPackage.PublisherReturnDeepCopy = DeepCopy.Clone(actualReturn);
+                if (trackingIncludeEntityShadowByPostSubscriber)
+                    trackingPackage.PublisherReturnShadow = actualReturn;
             }
-            finally
-            {
-                trackingPackage.PublisherReturned = true;
-            }
+            trackingPackage.PublisherReturned = true;
 
             return new InternalReturnWithInstanceServiceProvider(new LocalModeInstanceServiceProvider(messageId, messageName, null), actualReturn);
         }
@@ -615,33 +606,27 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                 parameter = publisherDescriber.ParameterTypeConverter.Convert(parameter);
 
             var actualReturn = RunWithTracking(parameter, ref succeeded);
-            try
+            if (publisherDescriber.ReturnTypeConverter != null)
+                actualReturn = publisherDescriber.ReturnTypeConverter.Convert(actualReturn);
+
+            if (!succeeded)
+                actualReturn = publisherDescriber.DefaultReturn;
+
+            if (actualReturn == null && publisherDescriber.ReturnType != null && publisherDescriber.ReturnType.IsValueType)
+                actualReturn = Activator.CreateInstance(publisherDescriber.ReturnType);
+
+            trackingPackage.ExitTime = DateTime.Now;
+            if (actualReturn != null)
             {
-                if (publisherDescriber.ReturnTypeConverter != null)
-                    actualReturn = publisherDescriber.ReturnTypeConverter.Convert(actualReturn);
-
-                if (!succeeded)
-                    actualReturn = publisherDescriber.DefaultReturn;
-
-                if (actualReturn == null && publisherDescriber.ReturnType != null && publisherDescriber.ReturnType.IsValueType)
-                    actualReturn = Activator.CreateInstance(publisherDescriber.ReturnType);
-
-                trackingPackage.ExitTime = DateTime.Now;
-                if (actualReturn != null)
-                {
-                    // Unlike the other paths, the return value is captured under the same deep-copy
-                    // and shadow flags as the parameter, because GenerateProvider reads both from the
-                    // same pair.
-                    if (trackingIncludeEntityDeepCopy)
-                        trackingPackage.PublisherReturnDeepCopy = DeepCopy.Clone(actualReturn);
-                    if (trackingIncludeEntityShadow)
-                        trackingPackage.PublisherReturnShadow = actualReturn;
-                }
+                // Unlike the other paths, the return value is captured under the same deep-copy
+                // and shadow flags as the parameter, because GenerateProvider reads both from the
+                // same pair.
+                if (trackingIncludeEntityDeepCopy)
+                    trackingPackage.PublisherReturnDeepCopy = DeepCopy.Clone(actualReturn);
+                if (trackingIncludeEntityShadow)
+                    trackingPackage.PublisherReturnShadow = actualReturn;
             }
-            finally
-            {
-                trackingPackage.PublisherReturned = true;
-            }
+            trackingPackage.PublisherReturned = true;
 
             LocalModeInstanceServiceProvider providerToReturn = null;
             // The provider carries the same kind of entity capture that was switched on above:
@@ -954,8 +939,8 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                         // Post-subscribers start on their own threads before the publisher path
                         // finishes, so a tracking-enabled provider subscriber polls every 50 ms
                         // until PublisherReturned is set. This keeps its tracking view from being
-                        // built before the publisher's exit time and return are recorded. The
-                        // publisher path sets PublisherReturned even when it throws.
+                        // built before the publisher's exit time and return are recorded. Dispose
+                        // sets PublisherReturned if the publisher path throws.
                         while (!trackingPackage.PublisherReturned)
                             System.Threading.Thread.Sleep(50);
                     }
