@@ -48,7 +48,6 @@ namespace PriroTia.Chorus.Framework.LocalMode.PublisherManagement
             {
                 if (IsShutdown) throw new InvalidOperationException(Properties.Resources.ExceptionText_FrameworkShutdown);
                 PublisherDescriber item = this[index];
-                item.ToString();
                 Sequencer sequencer = sequenceMatch(item.MessageName, false);
                 // RemovePublisher reports true when the sequencer has no publisher ids left, and
                 // only then is the sequencer itself dropped.

@@ -41,9 +41,6 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                 if (IsShutdown)
                     throw new InvalidOperationException(Resources.ExceptionText_FrameworkShutdown);
 
-                var sequncer = this[index];
-                sequncer.ToString();
-
                 base.RemoveItem(index);
             }
         }

@@ -60,7 +60,6 @@ namespace PriroTia.Chorus.Framework.LocalMode.SubscriberManagement
                     throw new InvalidOperationException(Resources.ExceptionText_FrameworkShutdown);
 
                 var subscriber = this[index];
-                subscriber.ToString();
 
                 lock (framework.sequencerCollection)
                 {

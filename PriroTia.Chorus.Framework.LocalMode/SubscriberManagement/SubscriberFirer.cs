@@ -68,7 +68,6 @@ namespace PriroTia.Chorus.Framework.LocalMode.SubscriberManagement
                         ExceptionTolerance.ExceptionNotify(ex);
                     // A tolerated failure yields null and sets error, but never changes finished.
                     returnValue = null;
-                    finished = finished;
                     error = true;
                 }
             }
@@ -100,7 +99,6 @@ namespace PriroTia.Chorus.Framework.LocalMode.SubscriberManagement
                     if (ExceptionTolerance.ExceptionNotify != null)
                         ExceptionTolerance.ExceptionNotify(ex);
                     returnValue = null;
-                    finished = finished;
                     error = true;
                 }
             }
