@@ -43,17 +43,15 @@ namespace PriroTia.Chorus.Framework.LocalMode
         /// <returns>Objects</returns>
         private static object DeserializeObject(byte[] pBytes)
         {
-            object newobj = null;
             if (pBytes == null)
             {
-                return newobj;
+                return null;
             }
             using (MemoryStream memoryStream = new MemoryStream(pBytes))
             {
                 memoryStream.Position = 0;
                 System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-                newobj = formatter.Deserialize(memoryStream);
-                return newobj;
+                return formatter.Deserialize(memoryStream);
             }
         }
 
@@ -71,18 +69,15 @@ namespace PriroTia.Chorus.Framework.LocalMode
 
             // An ICloneable object is trusted to copy itself, so how deep the copy goes is up to
             // its Clone.
-            ICloneable ic = data as ICloneable;
-            if (ic == null)
+            ICloneable cloneable = data as ICloneable;
+            if (cloneable == null)
             {
                 // Everything else goes through binary serialization, so the type must be
                 // serializable or this throws.
-                byte[] byteArray = SerializeObject(data);
-                object back = DeserializeObject(byteArray);
-
-                return back;
+                return DeserializeObject(SerializeObject(data));
             }
             else
-                return ic.Clone();
+                return cloneable.Clone();
 
         }
     }

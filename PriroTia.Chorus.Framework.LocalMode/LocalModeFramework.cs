@@ -88,9 +88,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             // is what later lets UnregisterSubscriber(ticket) find this describer.
             var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
-            // The cast reads Id through the base SubscriberTicket type, the same type
-            // UnregisterSubscriber(SubscriberTicket) reads it through.
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -106,7 +104,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  behaviors);
             var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -120,7 +118,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  behaviors);
             var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -134,7 +132,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  behaviors);
             var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -145,7 +143,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  behaviors);
             var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -156,7 +154,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  behaviors);
             var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -167,7 +165,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  behaviors);
             var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -178,7 +176,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  behaviors);
             var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -193,7 +191,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  null);
             var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -204,7 +202,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  null);
             var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -215,7 +213,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  null);
             var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -226,7 +224,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  null);
             var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -237,7 +235,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  null);
             var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -248,7 +246,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  null);
             var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -259,7 +257,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  null);
             var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -269,7 +267,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                 messageNameAllMatchingHelper, handler, null);
             var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -368,7 +366,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  behaviors);
             var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -379,7 +377,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  behaviors);
             var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -390,7 +388,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  behaviors);
             var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -401,7 +399,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  behaviors);
             var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -412,7 +410,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  behaviors);
             var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -423,7 +421,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  behaviors);
             var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -434,7 +432,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  behaviors);
             var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -445,7 +443,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  behaviors);
             var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -456,7 +454,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  null);
             var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -467,7 +465,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  null);
             var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -478,7 +476,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  null);
             var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -489,7 +487,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  null);
             var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -500,7 +498,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  null);
             var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -511,7 +509,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  null);
             var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -522,7 +520,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                  null);
             var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -532,7 +530,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
                 messageNameAllMatchingHelper, handler, null);
             var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
             subscriberCollection.Add(ms);
-            subscriberDictionary.Add(((SubscriberTicket)st).Id, ms);
+            subscriberDictionary.Add(st.Id, ms);
             return st;
         }
 
@@ -640,9 +638,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
         /// </summary>
         public override void UnregisterSubscriber(SubscriberTicket subscriberTicket)
         {
-            // Casting to object forces a reference comparison, so any == operator the ticket type
-            // defines is bypassed.
-            if ((object)subscriberTicket == null)
+            if (subscriberTicket == null)
                 return;
             UnregisterSubscriber(subscriberTicket.Id);
         }
@@ -652,11 +648,10 @@ namespace PriroTia.Chorus.Framework.LocalMode
         /// </summary>
         private static MatchingHelper GetMessageNamePrecisionMatchingHelper(string messageName)
         {
-            var helper = new PrecisionMatching
+            return new PrecisionMatching
             {
                 MyMessageName = messageName
             };
-            return helper;
         }
 
         /// <summary>
@@ -669,21 +664,15 @@ namespace PriroTia.Chorus.Framework.LocalMode
             switch (messageNameMatching)
             {
                 case PrefabricatedMatchingMethod.RegularExpression:
+                    return new RegularExpressionMatching
                     {
-                        var helper = new RegularExpressionMatching
-                        {
-                            MyMessageName = messageName
-                        };
-                        return helper;
-                    }
+                        MyMessageName = messageName
+                    };
                 case PrefabricatedMatchingMethod.Wildcard:
+                    return new WildcardMatching
                     {
-                        var helper = new WildcardMatching
-                        {
-                            MyMessageName = messageName
-                        };
-                        return helper;
-                    }
+                        MyMessageName = messageName
+                    };
                 // Every member other than the two cases above lands here and throws. The
                 // registration methods call this before building anything, so a rejected method
                 // leaves no partial entry.
@@ -704,9 +693,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             // The ticket is built from md.Id, so the ticket Id and the dictionary key always
             // agree.
             var ticket = new PublisherManagement.PublisherTicket<TParameter, TReturn>(md.Id, behaviors, md.GenericExecutor);
-            // The cast reads Id through the base PublisherTicket type, the same one
-            // UnregisterPublisher(PublisherTicket) uses.
-            publisherDictionary.Add(((InteroperationBaseline.PublisherTicket)ticket).Id, md);
+            publisherDictionary.Add(ticket.Id, md);
             return ticket;
         }
 
@@ -718,7 +705,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var md = new PublisherDescriberWithParameterReturn<TParameter, TReturn>(messageName, null);
             publisherCollection.Add(md);
             var ticket = new PublisherManagement.PublisherTicket<TParameter, TReturn>(md.Id, null, md.GenericExecutor);
-            publisherDictionary.Add(((InteroperationBaseline.PublisherTicket)ticket).Id, md);
+            publisherDictionary.Add(ticket.Id, md);
             return ticket;
         }
 
@@ -744,7 +731,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var md = new PublisherDescriberWithParameter<TParameter>(messageName, behaviors);
             publisherCollection.Add(md);
             var ticket = new PublisherManagement.PublisherTicket<TParameter>(md.Id, behaviors, md.GenericExecutor);
-            publisherDictionary.Add(((InteroperationBaseline.PublisherTicket)ticket).Id, md);
+            publisherDictionary.Add(ticket.Id, md);
             return ticket;
         }
 
@@ -753,7 +740,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
             var md = new PublisherDescriberWithParameter<TParameter>(messageName, null);
             publisherCollection.Add(md);
             var ticket = new PublisherManagement.PublisherTicket<TParameter>(md.Id, null, md.GenericExecutor);
-            publisherDictionary.Add(((InteroperationBaseline.PublisherTicket)ticket).Id, md);
+            publisherDictionary.Add(ticket.Id, md);
             return ticket;
         }
 
@@ -789,7 +776,7 @@ namespace PriroTia.Chorus.Framework.LocalMode
         /// </summary>
         public override void UnregisterPublisher(InteroperationBaseline.PublisherTicket publisherTicket)
         {
-            if ((object)publisherTicket == null)
+            if (publisherTicket == null)
                 return;
             UnregisterPublisher(publisherTicket.Id);
         }

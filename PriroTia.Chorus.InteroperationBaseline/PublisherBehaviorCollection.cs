@@ -20,7 +20,7 @@ namespace PriroTia.Chorus.InteroperationBaseline
         /// </summary>
         /// <param name="behaviors">The PublisherBehavior set which will be contained.</param>
         public PublisherBehaviorCollection(params PublisherBehavior[] behaviors)
-            : base((IList<PublisherBehavior>)behaviors)
+            : base(behaviors)
         { }
     }
 }

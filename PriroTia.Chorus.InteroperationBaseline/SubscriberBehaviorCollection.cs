@@ -20,7 +20,7 @@ namespace PriroTia.Chorus.InteroperationBaseline
         /// </summary>
         /// <param name="behaviors">The SubscriberBehavior set which will be contained.</param>
         public SubscriberBehaviorCollection(params SubscriberBehavior[] behaviors)
-            : base((IList<SubscriberBehavior>)behaviors)
+            : base(behaviors)
         {}
     }
 }

@@ -38,12 +38,11 @@ namespace PriroTia.Chorus.InteroperationBaseline
         public override string ToString()
         {
             // With no notify delegate, only the fixed text is returned.
-            string a = "Exception tolerance.";
-            if (ExceptionNotify == null) return a;
+            string text = "Exception tolerance.";
+            if (ExceptionNotify == null) return text;
             // Names the first method target as DeclaringType.Method; for a multicast delegate only
             // the last method is shown, and DeclaringType may be null for dynamic methods.
-            string[] b = { a, " Send exception notification by ", ExceptionNotify.Method.DeclaringType.Name, ".", ExceptionNotify.Method.Name, "." };
-            return string.Concat(b);
+            return text + " Send exception notification by " + ExceptionNotify.Method.DeclaringType.Name + "." + ExceptionNotify.Method.Name + ".";
         }
     }
 }

@@ -58,12 +58,11 @@ namespace PriroTia.Chorus.InteroperationBaseline
         {
             // Enum ToString gives the member name, for example "Parallel running. Mode =
             // SimpleMultithread".
-            string a = "Parallel running. Mode = " + Mode.ToString();
+            string text = "Parallel running. Mode = " + Mode.ToString();
             if (HandlerForCanceling == null)
-                return a + ".";
+                return text + ".";
             // The output reads, for example, ", cancellable by Owner.Cancel.".
-            string[] b = { a, ", cancellable by ", HandlerForCanceling.Method.DeclaringType.Name , ".", HandlerForCanceling.Method.Name , "." };
-            return string.Concat(b);
+            return text + ", cancellable by " + HandlerForCanceling.Method.DeclaringType.Name + "." + HandlerForCanceling.Method.Name + ".";
         }
     }
 }

@@ -54,7 +54,7 @@ namespace PriroTia.Chorus.Framework.LocalMode.PublisherManagement
             var result = runWithProvider(parameter, publisherDescriber);
             // Rewraps the object-typed result as the typed local-mode form, casting both the
             // provider and the return value.
-            return new LocalModeInterop.ReturnWithInstanceServiceProvider<TReturn>((LocalModeInstanceServiceProvider)((CoreInterop.ReturnWithInstanceServiceProvider)result).InstanceServiceProvider, (TReturn)((CoreInterop.ReturnWithInstanceServiceProvider<object>)result).InstanceReturn);
+            return new LocalModeInterop.ReturnWithInstanceServiceProvider<TReturn>((LocalModeInstanceServiceProvider)result.InstanceServiceProvider, (TReturn)result.InstanceReturn);
         }
 
     }
@@ -95,7 +95,7 @@ namespace PriroTia.Chorus.Framework.LocalMode.PublisherManagement
         {
             if (run == null) return null;
             var result = runWithProvider(parameter, publisherDescriber);
-            return new LocalModeInterop.ReturnWithInstanceServiceProvider((LocalModeInstanceServiceProvider)((CoreInterop.ReturnWithInstanceServiceProvider)result).InstanceServiceProvider);
+            return new LocalModeInterop.ReturnWithInstanceServiceProvider((LocalModeInstanceServiceProvider)result.InstanceServiceProvider);
         }
     }
 }
