@@ -45,9 +45,9 @@ namespace PriroTia.Chorus.Framework.LocalMode.PublisherManagement
         /// </summary>
         public override bool Equals(object obj)
         {
-            var obj2 = obj as PublisherDescriber;
-            if (obj2 == null) return false;
-            return obj2.Id == Id;
+            var other = obj as PublisherDescriber;
+            if (other == null) return false;
+            return other.Id == Id;
         }
 
         public override int GetHashCode()
@@ -78,8 +78,7 @@ namespace PriroTia.Chorus.Framework.LocalMode.PublisherManagement
                 var dic = new Dictionary<Type, PublisherBehavior>();
                 foreach (var item in behaviors)
                 {
-                    var type = item.BehaviorType;
-                    dic.Add(type, item);
+                    dic.Add(item.BehaviorType, item);
                 }
 
                 if (dic.ContainsKey(typeof(PublisherReturnTypeConverterBehavior)))
@@ -92,46 +91,44 @@ namespace PriroTia.Chorus.Framework.LocalMode.PublisherManagement
                     ParameterTypeConverter = (PublisherParameterTypeConverterBehavior)dic[typeof(PublisherParameterTypeConverterBehavior)];
                 }
 
+                // The local-mode tracking behavior takes precedence; the baseline one only
+                // switches tracking on without any include flags.
+                if (dic.ContainsKey(typeof(LocalModeInterop.PublisherExecutingTrackingBehavior)))
                 {
-                    // The local-mode tracking behavior takes precedence; the baseline one only
-                    // switches tracking on without any include flags.
-                    if (dic.ContainsKey(typeof(LocalModeInterop.PublisherExecutingTrackingBehavior)))
+                    ExecutingTrackingEnabled = true;
+                    var tracking = (LocalModeInterop.PublisherExecutingTrackingBehavior)dic[typeof(LocalModeInterop.PublisherExecutingTrackingBehavior)];
+                    ExecutingTrackingIncludePublisherBehaviors = tracking.IncludePublisherBehaviors;
+                    // Subscriber behaviors are tracked only when subscribers themselves are
+                    // included.
+                    if (tracking.IncludeSubscribers)
                     {
-                        ExecutingTrackingEnabled = true;
-                        var core = (LocalModeInterop.PublisherExecutingTrackingBehavior)dic[typeof(LocalModeInterop.PublisherExecutingTrackingBehavior)];
-                        ExecutingTrackingIncludePublisherBehaviors = core.IncludePublisherBehaviors;
-                        // Subscriber behaviors are tracked only when subscribers themselves are
-                        // included.
-                        if (core.IncludeSubscribers)
-                        {
-                            ExecutingTrackingIncludeSubscribers = true;
-                            ExecutingTrackingIncludeSubscriberBehaviors = core.IncludeSubscriberBehaviors;
-                        }
-                        // Deep copy and shadow are exclusive; any other mode leaves both flags
-                        // false.
-                        switch(core.IncludeEntity)
-                        {
-                            case EntityTrackingMode.DeepCopy:
-                                ExecutingTrackingIncludeEntityDeepCopy=true;
-                                break;
-                            case EntityTrackingMode.Shadow:
-                                ExecutingTrackingIncludeEntityShadow=true;
-                                break;
-                        }
+                        ExecutingTrackingIncludeSubscribers = true;
+                        ExecutingTrackingIncludeSubscriberBehaviors = tracking.IncludeSubscriberBehaviors;
                     }
-                    else if (dic.ContainsKey(typeof(CoreInterop.PublisherExecutingTrackingBehavior)))
+                    // Deep copy and shadow are exclusive; any other mode leaves both flags
+                    // false.
+                    switch(tracking.IncludeEntity)
                     {
-                        ExecutingTrackingEnabled = true;
+                        case EntityTrackingMode.DeepCopy:
+                            ExecutingTrackingIncludeEntityDeepCopy=true;
+                            break;
+                        case EntityTrackingMode.Shadow:
+                            ExecutingTrackingIncludeEntityShadow=true;
+                            break;
                     }
+                }
+                else if (dic.ContainsKey(typeof(CoreInterop.PublisherExecutingTrackingBehavior)))
+                {
+                    ExecutingTrackingEnabled = true;
+                }
 
-                    if (dic.ContainsKey(typeof(PublisherDefaultReturnBehavior)))
-                    {
-                        DefaultReturn = ((PublisherDefaultReturnBehavior)dic[typeof(PublisherDefaultReturnBehavior)]).DefaultReturn;
-                    }
-                    if (dic.ContainsKey(typeof(PublisherSingleThreadBehavior)))
-                    {
-                        SingleThread = true;
-                    }
+                if (dic.ContainsKey(typeof(PublisherDefaultReturnBehavior)))
+                {
+                    DefaultReturn = ((PublisherDefaultReturnBehavior)dic[typeof(PublisherDefaultReturnBehavior)]).DefaultReturn;
+                }
+                if (dic.ContainsKey(typeof(PublisherSingleThreadBehavior)))
+                {
+                    SingleThread = true;
                 }
             }
         }

@@ -9,7 +9,7 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
     /// </summary>
     class LocalTrackingItemInternal
     {
-        public LocalTrackingItemInternal(Guid subscriberId, Type parameterType, Type returnType, bool needEntityDeepCopy, bool needEntityShadow, bool needSubscriverBehaviors,
+        public LocalTrackingItemInternal(Guid subscriberId, Type parameterType, Type returnType, bool needEntityDeepCopy, bool needEntityShadow, bool needSubscriberBehaviors,
             SubscriberBehaviorCollection subscriberBehaviors, RunningStatus runningStatus)
         {
             this.subscriberId = subscriberId;
@@ -18,7 +18,7 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
             this.needEntityDeepCopy = needEntityDeepCopy;
             this.needEntityShadow = needEntityShadow;
             // Behaviors are kept only when asked for; otherwise the field stays null.
-            if (needSubscriverBehaviors)
+            if (needSubscriberBehaviors)
             {
                 this.subscriberBehaviors = subscriberBehaviors;
             }

@@ -234,9 +234,8 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                         switch (subscriber.ParallelRunning.Mode)
                         {
                             case SubscriberParallelRunningMode.CancellableMultithread:
-                                var s2 = new CancellableMultithreadSubscriber(subscriber, null, runningResult, runSingleSubscriber);
-                                var task2 = s2.CreateTask(messageId, parameter, cancellationTokenSource);
-                                runningResult.AddSubscriberTask(task2);
+                                var cancellableSubscriber = new CancellableMultithreadSubscriber(subscriber, null, runningResult, runSingleSubscriber);
+                                runningResult.AddSubscriberTask(cancellableSubscriber.CreateTask(messageId, parameter, cancellationTokenSource));
                                 break;
                             case SubscriberParallelRunningMode.Default:
                             case SubscriberParallelRunningMode.ForceInPublisherThread:
@@ -245,9 +244,8 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                             case SubscriberParallelRunningMode.PostMultithread:
                                 throw new NotSupportedException(Properties.Resources.ExceptionText_Internal_PostSubsciberInNormalPool);
                             case SubscriberParallelRunningMode.SimpleMultithread:
-                                var s3 = new MultiThreadSubscriber(subscriber, null, runningResult, runSingleSubscriber);
-                                var task3 = s3.CreateTask(messageId, parameter, cancellationTokenSource);
-                                runningResult.AddSubscriberTask(task3);
+                                var multiThreadSubscriber = new MultiThreadSubscriber(subscriber, null, runningResult, runSingleSubscriber);
+                                runningResult.AddSubscriberTask(multiThreadSubscriber.CreateTask(messageId, parameter, cancellationTokenSource));
                                 break;
                             default:
                                 throw new NotSupportedException();
@@ -414,9 +412,9 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
 
         void PostSubscriber(object parameters)
         {
-            var parameter = (object[])parameters;
-            var subscriber = (SubscriberDescriber)parameter[0];
-            var p = parameter[1];
+            var arguments = (object[])parameters;
+            var subscriber = (SubscriberDescriber)arguments[0];
+            var parameter = arguments[1];
             // A post-subscriber's finished flag starts at true and is never read back.
             // Post-subscribers cannot change the publisher's outcome.
             bool finished = true;
@@ -425,11 +423,11 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
             {
                 case SubscriberFirerType.SubscriberFirerWithParameter:
                 case SubscriberFirerType.SubscriberFirerWithParameterReturn:
-                    subscriber.Firer.Fire(p, ref finished, ref error);
+                    subscriber.Firer.Fire(parameter, ref finished, ref error);
                     break;
                 case SubscriberFirerType.SubscriberFirerWithParameterProvider:
                 case SubscriberFirerType.SubscriberFirerWithParameterReturnProvider:
-                    subscriber.Firer.FireWithProvider(p, new LocalModeInstanceServiceProvider(messageId, messageName), ref finished, ref error);
+                    subscriber.Firer.FireWithProvider(parameter, new LocalModeInstanceServiceProvider(messageId, messageName), ref finished, ref error);
                     break;
             }
         }
@@ -805,9 +803,8 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                                 // record the Canceled status. Inline subscribers are tracked
                                 // through RunSingleWithTracking.
                                 tracking = trackingSubscribers != null ? trackingSubscribers[subscriber.Id] : null;
-                                var s2 = new CancellableMultithreadSubscriber(subscriber, tracking, runningResult, runSingleSubscriber);
-                                var task2 = s2.CreateTask(messageId, parameter, cancellationTokenSource);
-                                runningResult.AddSubscriberTask(task2);
+                                var cancellableSubscriber = new CancellableMultithreadSubscriber(subscriber, tracking, runningResult, runSingleSubscriber);
+                                runningResult.AddSubscriberTask(cancellableSubscriber.CreateTask(messageId, parameter, cancellationTokenSource));
                                 break;
                             case SubscriberParallelRunningMode.Default:
                             case SubscriberParallelRunningMode.ForceInPublisherThread:
@@ -817,9 +814,8 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                                 throw new NotSupportedException(Properties.Resources.ExceptionText_Internal_PostSubsciberInNormalPool);
                             case SubscriberParallelRunningMode.SimpleMultithread:
                                 tracking = trackingSubscribers != null ? trackingSubscribers[subscriber.Id] : null;
-                                var s3 = new MultiThreadSubscriber(subscriber, tracking, runningResult, runSingleSubscriber);
-                                var task3 = s3.CreateTask(messageId, parameter, cancellationTokenSource);
-                                runningResult.AddSubscriberTask(task3);
+                                var multiThreadSubscriber = new MultiThreadSubscriber(subscriber, tracking, runningResult, runSingleSubscriber);
+                                runningResult.AddSubscriberTask(multiThreadSubscriber.CreateTask(messageId, parameter, cancellationTokenSource));
                                 break;
                             default:
                                 throw new NotSupportedException();
@@ -951,18 +947,18 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
 
         private void PostSubscriberWithTracking(object parameters)
         {
-            var parameter = (object[])parameters;
-            var subscriber = (SubscriberDescriber)parameter[0];
-            var p = parameter[1];
+            var arguments = (object[])parameters;
+            var subscriber = (SubscriberDescriber)arguments[0];
+            var parameter = arguments[1];
             if (trackingSubscribers != null)
             {
                 var tracking = trackingSubscribers[subscriber.Id];
                 try
                 {
-                    tracking.ApplyParameter(p);
+                    tracking.ApplyParameter(parameter);
                     tracking.ApplyRunningStatus(RunningStatus.Running);
                     tracking.ApplyEntryTime(DateTime.Now);
-                    PostSubscriberWithTrackingInternal(subscriber, p);
+                    PostSubscriberWithTrackingInternal(subscriber, parameter);
                 }
                 finally
                 {
@@ -973,7 +969,7 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
                 }
             }
             else
-                PostSubscriberWithTrackingInternal(subscriber, p);
+                PostSubscriberWithTrackingInternal(subscriber, parameter);
         }
     }
 }

@@ -75,11 +75,9 @@ namespace PriroTia.Chorus.Framework.LocalMode.SubscriberManagement
                 // Behaviors are keyed by BehaviorType, so two behaviors of the same type in one
                 // collection make Add throw ArgumentException.
                 Dictionary<Type, SubscriberBehavior> behaviorSorted = new Dictionary<Type, SubscriberBehavior>();
-                Type b;
                 foreach (SubscriberBehavior behavior in behaviors)
                 {
-                    b = behavior.BehaviorType;
-                    behaviorSorted.Add(b, behavior);
+                    behaviorSorted.Add(behavior.BehaviorType, behavior);
                 }
 
                 #region SubscriberForceExecutionBehavior

@@ -3,7 +3,8 @@ using PriroTia.Chorus.InteroperationBaseline;
 using PriroTia.Chorus.Interoperation.LocalMode;
 
 namespace PriroTia.Chorus.Framework.LocalMode.SubscriberManagement
-{class SubscriberTicket<TDelegate> :
+{
+    class SubscriberTicket<TDelegate> :
         PriroTia.Chorus.Interoperation.LocalMode.SubscriberTicket<TDelegate>
     {
         /// <summary>
