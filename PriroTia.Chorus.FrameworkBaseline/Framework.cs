@@ -97,7 +97,7 @@ namespace PriroTia.Chorus.FrameworkBaseline
         /// <summary>
         /// Unregister a publisher with the Id of the publisher.
         /// </summary>
-        /// <param name="publisherId">The Id of the publisher. See <see cref="PublisherTicket.PublisherId"/>.</param>
+        /// <param name="publisherId">The Id of the publisher. See <see cref="PublisherTicket.Id"/>.</param>
         public abstract void UnregisterPublisher(Guid publisherId);
 
 
@@ -130,7 +130,7 @@ namespace PriroTia.Chorus.FrameworkBaseline
         /// Register a subscriber on this framework.
         /// </summary>
         /// <param name="handler">The handler to process the subscription.</param>
-        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name. Used when <see cref="PrefabricatedMatchingMethod.Custom"/> is specified.</param>
+        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name.</param>
         /// <returns>A dynamic ticket for the subscriber.</returns>
         public abstract SubscriberTicket RegisterSubscriber(Subscriber<object, object> handler, MatchingHelper messageNameMatchingHelper);
 
@@ -163,7 +163,7 @@ namespace PriroTia.Chorus.FrameworkBaseline
         /// Register a subscriber on this framework.
         /// </summary>
         /// <param name="handler">Handler with provider to process the subscription.</param>
-        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name. Used when <see cref="PrefabricatedMatchingMethod.Custom"/> is specified.</param>
+        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name.</param>
         /// <returns>A dynamic ticket for the subscriber.</returns>
         public abstract SubscriberTicket RegisterSubscriber(SubscriberWithProvider<object, object> handler, MatchingHelper messageNameMatchingHelper);
 
@@ -199,7 +199,7 @@ namespace PriroTia.Chorus.FrameworkBaseline
         /// Register a subscriber on this framework.
         /// </summary>
         /// <param name="handler">The handler to process the subscription.</param>
-        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name. Used when <see cref="PrefabricatedMatchingMethod.Custom"/> is specified.</param>
+        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name.</param>
         /// <param name="behaviors">Behaviors of the subscriber.</param>
         /// <returns>A dynamic ticket for the subscriber.</returns>
         public abstract SubscriberTicket RegisterSubscriber(Subscriber<object, object> handler, MatchingHelper messageNameMatchingHelper, SubscriberBehaviorCollection behaviors);
@@ -236,7 +236,7 @@ namespace PriroTia.Chorus.FrameworkBaseline
         /// Register a subscriber on this framework.
         /// </summary>
         /// <param name="handler">Handler with provider to process the subscription.</param>
-        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name. Used when <see cref="PrefabricatedMatchingMethod.Custom"/> is specified.</param>
+        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name.</param>
         /// <param name="behaviors">Behaviors of the subscriber.</param>
         /// <returns>A dynamic ticket for the subscriber.</returns>
         public abstract SubscriberTicket RegisterSubscriber(SubscriberWithProvider<object, object> handler, MatchingHelper messageNameMatchingHelper, SubscriberBehaviorCollection behaviors);
@@ -279,7 +279,7 @@ namespace PriroTia.Chorus.FrameworkBaseline
         /// <typeparam name="TParameter">The type of parameter of messages that this subscriber subscribed.</typeparam>
         /// <typeparam name="TReturn">The type of return value (including ref message) of messages that this subscriber subscribed.</typeparam>
         /// <param name="handler">The handler to process the subscription.</param>
-        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name. Used when <see cref="PrefabricatedMatchingMethod.Custom"/> is specified.</param>
+        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name.</param>
         /// <returns>A strong typed ticket for the subscriber.</returns>
         public abstract SubscriberTicket RegisterSubscriber<TParameter, TReturn>(Subscriber<TParameter, TReturn> handler, MatchingHelper messageNameMatchingHelper);
 
@@ -320,7 +320,7 @@ namespace PriroTia.Chorus.FrameworkBaseline
         /// <typeparam name="TParameter">The type of parameter of messages that this subscriber subscribed.</typeparam>
         /// <typeparam name="TReturn">The type of return value (including ref message) of messages that this subscriber subscribed.</typeparam>
         /// <param name="handler">Handler with provider to process the subscription.</param>
-        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name. Used when <see cref="PrefabricatedMatchingMethod.Custom"/> is specified.</param>
+        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name.</param>
         /// <returns>A strong typed ticket for the subscriber.</returns>
         public abstract SubscriberTicket RegisterSubscriber<TParameter, TReturn>(SubscriberWithProvider<TParameter, TReturn> handler, MatchingHelper messageNameMatchingHelper);
 
@@ -364,7 +364,7 @@ namespace PriroTia.Chorus.FrameworkBaseline
         /// <typeparam name="TParameter">The type of parameter of messages that this subscriber subscribed.</typeparam>
         /// <typeparam name="TReturn">The type of return value (including ref message) of messages that this subscriber subscribed.</typeparam>
         /// <param name="handler">The handler to process the subscription.</param>
-        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name. Used when <see cref="PrefabricatedMatchingMethod.Custom"/> is specified.</param>
+        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name.</param>
         /// <param name="behaviors">Behaviors of the subscriber.</param>
         /// <returns>A strong typed ticket for the subscriber.</returns>
         public abstract SubscriberTicket RegisterSubscriber<TParameter, TReturn>(Subscriber<TParameter, TReturn> handler, MatchingHelper messageNameMatchingHelper, SubscriberBehaviorCollection behaviors);
@@ -409,7 +409,7 @@ namespace PriroTia.Chorus.FrameworkBaseline
         /// <typeparam name="TParameter">The type of parameter of messages that this subscriber subscribed.</typeparam>
         /// <typeparam name="TReturn">The type of return value (including ref message) of messages that this subscriber subscribed.</typeparam>
         /// <param name="handler">Handler with provider to process the subscription.</param>
-        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name. Used when <see cref="PrefabricatedMatchingMethod.Custom"/> is specified.</param>
+        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name.</param>
         /// <param name="behaviors">Behaviors of the subscriber.</param>
         /// <returns>A strong typed ticket for the subscriber.</returns>
         public abstract SubscriberTicket RegisterSubscriber<TParameter, TReturn>(SubscriberWithProvider<TParameter, TReturn> handler, MatchingHelper messageNameMatchingHelper, SubscriberBehaviorCollection behaviors);
@@ -444,7 +444,7 @@ namespace PriroTia.Chorus.FrameworkBaseline
         /// Register a subscriber on this framework.
         /// </summary>
         /// <param name="handler">The handler to process the subscription.</param>
-        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name. Used when <see cref="PrefabricatedMatchingMethod.Custom"/> is specified.</param>
+        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name.</param>
         /// <returns>A dynamic ticket for the subscriber.</returns>
         public abstract SubscriberTicket RegisterVoidSubscriber(Subscriber<object> handler, MatchingHelper messageNameMatchingHelper);
 
@@ -477,7 +477,7 @@ namespace PriroTia.Chorus.FrameworkBaseline
         /// Register a subscriber on this framework.
         /// </summary>
         /// <param name="handler">Handler with provider to process the subscription.</param>
-        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name. Used when <see cref="PrefabricatedMatchingMethod.Custom"/> is specified.</param>
+        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name.</param>
         /// <returns>A dynamic ticket for the subscriber.</returns>
         public abstract SubscriberTicket RegisterVoidSubscriber(SubscriberWithProvider<object> handler, MatchingHelper messageNameMatchingHelper);
 
@@ -513,7 +513,7 @@ namespace PriroTia.Chorus.FrameworkBaseline
         /// Register a subscriber on this framework.
         /// </summary>
         /// <param name="handler">The handler to process the subscription.</param>
-        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name. Used when <see cref="PrefabricatedMatchingMethod.Custom"/> is specified.</param>
+        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name.</param>
         /// <param name="behaviors">Behaviors of the subscriber.</param>
         /// <returns>A dynamic ticket for the subscriber.</returns>
         public abstract SubscriberTicket RegisterVoidSubscriber(Subscriber<object> handler, MatchingHelper messageNameMatchingHelper, SubscriberBehaviorCollection behaviors);
@@ -550,7 +550,7 @@ namespace PriroTia.Chorus.FrameworkBaseline
         /// Register a subscriber on this framework.
         /// </summary>
         /// <param name="handler">Handler with provider to process the subscription.</param>
-        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name. Used when <see cref="PrefabricatedMatchingMethod.Custom"/> is specified.</param>
+        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name.</param>
         /// <param name="behaviors">Behaviors of the subscriber.</param>
         /// <returns>A dynamic ticket for the subscriber.</returns>
         public abstract SubscriberTicket RegisterVoidSubscriber(SubscriberWithProvider<object> handler, MatchingHelper messageNameMatchingHelper, SubscriberBehaviorCollection behaviors);
@@ -589,7 +589,7 @@ namespace PriroTia.Chorus.FrameworkBaseline
         /// </summary>
         /// <typeparam name="TParameter">The type of parameter of messages that this subscriber subscribed.</typeparam>
         /// <param name="handler">The handler to process the subscription.</param>
-        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name. Used when <see cref="PrefabricatedMatchingMethod.Custom"/> is specified.</param>
+        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name.</param>
         /// <returns>A strong typed ticket for the subscriber.</returns>
         public abstract SubscriberTicket RegisterVoidSubscriber<TParameter>(Subscriber<TParameter> handler, MatchingHelper messageNameMatchingHelper);
 
@@ -626,7 +626,7 @@ namespace PriroTia.Chorus.FrameworkBaseline
         /// </summary>
         /// <typeparam name="TParameter">The type of parameter of messages that this subscriber subscribed.</typeparam>
         /// <param name="handler">Handler with provider to process the subscription.</param>
-        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name. Used when <see cref="PrefabricatedMatchingMethod.Custom"/> is specified.</param>
+        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name.</param>
         /// <returns>A strong typed ticket for the subscriber.</returns>
         public abstract SubscriberTicket RegisterVoidSubscriber<TParameter>(SubscriberWithProvider<TParameter> handler, MatchingHelper messageNameMatchingHelper);
 
@@ -666,7 +666,7 @@ namespace PriroTia.Chorus.FrameworkBaseline
         /// </summary>
         /// <typeparam name="TParameter">The type of parameter of messages that this subscriber subscribed.</typeparam>
         /// <param name="handler">The handler to process the subscription.</param>
-        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name. Used when <see cref="PrefabricatedMatchingMethod.Custom"/> is specified.</param>
+        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name.</param>
         /// <param name="behaviors">Behaviors of the subscriber.</param>
         /// <returns>A strong typed ticket for the subscriber.</returns>
         public abstract SubscriberTicket RegisterVoidSubscriber<TParameter>(Subscriber<TParameter> handler, MatchingHelper messageNameMatchingHelper, SubscriberBehaviorCollection behaviors);
@@ -707,7 +707,7 @@ namespace PriroTia.Chorus.FrameworkBaseline
         /// </summary>
         /// <typeparam name="TParameter">The type of parameter of messages that this subscriber subscribed.</typeparam>
         /// <param name="handler">Handler with provider to process the subscription.</param>
-        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name. Used when <see cref="PrefabricatedMatchingMethod.Custom"/> is specified.</param>
+        /// <param name="messageNameMatchingHelper">Special method on determining a matching message name.</param>
         /// <param name="behaviors">Behaviors of the subscriber.</param>
         /// <returns>A strong typed ticket for the subscriber.</returns>
         public abstract SubscriberTicket RegisterVoidSubscriber<TParameter>(SubscriberWithProvider<TParameter> handler, MatchingHelper messageNameMatchingHelper, SubscriberBehaviorCollection behaviors);
@@ -722,7 +722,7 @@ namespace PriroTia.Chorus.FrameworkBaseline
         /// <summary>
         /// Unregister a subscriber with the Id of the subscriber.
         /// </summary>
-        /// <param name="subscriberId">The Id of the subscriber. See <see cref="SubscriberTicket.SubscriberId"/>.</param>
+        /// <param name="subscriberId">The Id of the subscriber. See <see cref="SubscriberTicket.Id"/>.</param>
         public abstract void UnregisterSubscriber(Guid subscriberId);
 
         /// <summary>
