@@ -95,34 +95,34 @@ namespace PriroTia.Chorus.InteroperationBaseline
             {
                 // The property is read once because it is virtual and an override could return a
                 // different instance on a second call.
-                TTrackingProvider ttp = TrackingProvider;
+                TTrackingProvider trackingProvider = TrackingProvider;
                 // No tracking provider means no baseline view, so the result is null rather than
                 // an empty provider.
-                if (ttp == null)
+                if (trackingProvider == null)
                     return null;
                 // Copies items into a List of the base type because ReadOnlyCollection of a
                 // derived item type is not convertible to one of TrackingItem.
-                List<TrackingItem> p;
+                List<TrackingItem> items;
                 // Keeps the difference between null Items and empty Items: null gives null, and an
                 // empty source gives an empty list.
-                if (ttp.Items != null)
+                if (trackingProvider.Items != null)
                 {
-                    p = new List<TrackingItem>();
+                    items = new List<TrackingItem>();
                     // The count check is only a shortcut; the loop alone would also leave the list
                     // empty.
-                    if (ttp.Items.Count > 0)
+                    if (trackingProvider.Items.Count > 0)
                     {
-                        foreach (TTrackingItem ti in ttp.Items)
+                        foreach (TTrackingItem item in trackingProvider.Items)
                         {
-                            p.Add(ti);
+                            items.Add(item);
                         }
                     }
                 }
                 else
-                    p = null;
+                    items = null;
                 // A new provider is built on every get, so callers get a separate snapshot of the
                 // item list while sharing the same behavior collection and times.
-                return new TrackingProvider<TrackingItem>(p, ttp.PublisherBehaviors, ttp.EntryTime, ttp.ExitTime);
+                return new TrackingProvider<TrackingItem>(items, trackingProvider.PublisherBehaviors, trackingProvider.EntryTime, trackingProvider.ExitTime);
             }
         }
     }

@@ -35,7 +35,7 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
         /// what its options include.
         /// </summary>
         internal static LocalTrackingProvider TrackingProviderGenerator(SubscriberDescriber subscriberDescriber,
-            TrackingDictionary tracking_Subscribers, TrackingSort tracking_ItemSort,
+            TrackingDictionary trackingSubscribers, TrackingSort trackingItemSort,
             PublisherDescriber publisherDescriber, MessageInstanceTrackingProviderPackage package)
         {
             if (subscriberDescriber.ExecutingTrackingEnabled == false) return null;
@@ -43,15 +43,15 @@ namespace PriroTia.Chorus.Framework.LocalMode.SequencerManagement
             List<LocalTrackingItem> subscribers;
             // A null dictionary means subscribers are not tracked, and the provider then gets a
             // null list, not an empty one.
-            if (tracking_Subscribers != null)
+            if (trackingSubscribers != null)
             {
-                subscribers = new List<LocalTrackingItem>(tracking_Subscribers.Count);
+                subscribers = new List<LocalTrackingItem>(trackingSubscribers.Count);
                 // Walks the ordering list, not the dictionary, so earlier subscribers show in
                 // order; every id in it must be a key of the dictionary.
-                foreach (Guid itemId in tracking_ItemSort)
+                foreach (Guid itemId in trackingItemSort)
                 {
                     subscribers.Add(
-                        tracking_Subscribers[itemId].GetTrackingItem(subscriberDescriber.ExecutingTrackingIncludeSubscriberBehaviors, subscriberDescriber.ExecutingTrackingIncludeEntityDeepCopy,
+                        trackingSubscribers[itemId].GetTrackingItem(subscriberDescriber.ExecutingTrackingIncludeSubscriberBehaviors, subscriberDescriber.ExecutingTrackingIncludeEntityDeepCopy,
                             subscriberDescriber.ExecutingTrackingIncludeEntityShadow));
                 }
             }
