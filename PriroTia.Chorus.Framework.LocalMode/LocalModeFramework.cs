@@ -81,15 +81,15 @@ namespace PriroTia.Chorus.Framework.LocalMode
         /// </summary>
         public override SubscriberTicket RegisterSubscriber<TParameter, TReturn>(SubscriberWithProvider<TParameter, TReturn> handler, MatchingHelper messageNameMatchingHelper, SubscriberBehaviorCollection behaviors)
         {
-            var ms = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
+            var describer = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
                 messageNameMatchingHelper, handler,
                  behaviors);
             // The ticket reuses the describer's Id, ParameterType and ReturnType. That shared Id
             // is what later lets UnregisterSubscriber(ticket) find this describer.
-            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(describer.Id, describer.ParameterType, describer.ReturnType, behaviors, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         /// <summary>
@@ -99,13 +99,13 @@ namespace PriroTia.Chorus.Framework.LocalMode
         /// </summary>
         public override SubscriberTicket RegisterSubscriber<TParameter, TReturn>(SubscriberWithProvider<TParameter, TReturn> handler, string messageName, PrefabricatedMatchingMethod messageNameMatching, SubscriberBehaviorCollection behaviors)
         {
-            var ms = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
+            var describer = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
                 GetMessageNameCommonMatchingHelper(messageName, messageNameMatching), handler,
                  behaviors);
-            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(describer.Id, describer.ParameterType, describer.ReturnType, behaviors, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         /// <summary>
@@ -113,13 +113,13 @@ namespace PriroTia.Chorus.Framework.LocalMode
         /// </summary>
         public override SubscriberTicket RegisterSubscriber<TParameter, TReturn>(SubscriberWithProvider<TParameter, TReturn> handler, string messageName, SubscriberBehaviorCollection behaviors)
         {
-            var ms = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
+            var describer = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
                 GetMessageNamePrecisionMatchingHelper(messageName), handler,
                  behaviors);
-            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(describer.Id, describer.ParameterType, describer.ReturnType, behaviors, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         /// <summary>
@@ -127,57 +127,57 @@ namespace PriroTia.Chorus.Framework.LocalMode
         /// </summary>
         public override SubscriberTicket RegisterSubscriber<TParameter, TReturn>(SubscriberWithProvider<TParameter, TReturn> handler, SubscriberBehaviorCollection behaviors)
         {
-            var ms = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
+            var describer = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
                 messageNameAllMatchingHelper, handler,
                  behaviors);
-            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(describer.Id, describer.ParameterType, describer.ReturnType, behaviors, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterSubscriber<TParameter, TReturn>(Subscriber<TParameter, TReturn> handler, MatchingHelper messageNameMatchingHelper, SubscriberBehaviorCollection behaviors)
         {
-            var ms = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
+            var describer = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
                 messageNameMatchingHelper, handler,
                  behaviors);
-            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(describer.Id, describer.ParameterType, describer.ReturnType, behaviors, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterSubscriber<TParameter, TReturn>(Subscriber<TParameter, TReturn> handler, string messageName, PrefabricatedMatchingMethod messageNameMatching, SubscriberBehaviorCollection behaviors)
         {
-            var ms = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
+            var describer = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
                 GetMessageNameCommonMatchingHelper(messageName, messageNameMatching), handler,
                  behaviors);
-            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(describer.Id, describer.ParameterType, describer.ReturnType, behaviors, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterSubscriber<TParameter, TReturn>(Subscriber<TParameter, TReturn> handler, string messageName, SubscriberBehaviorCollection behaviors)
         {
-            var ms = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
+            var describer = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
                 GetMessageNamePrecisionMatchingHelper(messageName), handler,
                  behaviors);
-            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(describer.Id, describer.ParameterType, describer.ReturnType, behaviors, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterSubscriber<TParameter, TReturn>(Subscriber<TParameter, TReturn> handler, SubscriberBehaviorCollection behaviors)
         {
-            var ms = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
+            var describer = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
                 messageNameAllMatchingHelper, handler,
                  behaviors);
-            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(describer.Id, describer.ParameterType, describer.ReturnType, behaviors, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         /// <summary>
@@ -186,89 +186,89 @@ namespace PriroTia.Chorus.Framework.LocalMode
         /// </summary>
         public override SubscriberTicket RegisterSubscriber<TParameter, TReturn>(SubscriberWithProvider<TParameter, TReturn> handler, MatchingHelper messageNameMatchingHelper)
         {
-            var ms = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
+            var describer = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
                 messageNameMatchingHelper, handler,
                  null);
-            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(describer.Id, describer.ParameterType, describer.ReturnType, null, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterSubscriber<TParameter, TReturn>(SubscriberWithProvider<TParameter, TReturn> handler, string messageName, PrefabricatedMatchingMethod messageNameMatching)
         {
-            var ms = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
+            var describer = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
                 GetMessageNameCommonMatchingHelper(messageName, messageNameMatching), handler,
                  null);
-            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(describer.Id, describer.ParameterType, describer.ReturnType, null, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterSubscriber<TParameter, TReturn>(SubscriberWithProvider<TParameter, TReturn> handler, string messageName)
         {
-            var ms = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
+            var describer = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
                 GetMessageNamePrecisionMatchingHelper(messageName), handler,
                  null);
-            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(describer.Id, describer.ParameterType, describer.ReturnType, null, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterSubscriber<TParameter, TReturn>(SubscriberWithProvider<TParameter, TReturn> handler)
         {
-            var ms = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
+            var describer = new SubscriberDescriberWithParameterReturnProvider<TParameter, TReturn>(
                 messageNameAllMatchingHelper, handler,
                  null);
-            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter, TReturn>>(describer.Id, describer.ParameterType, describer.ReturnType, null, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterSubscriber<TParameter, TReturn>(Subscriber<TParameter, TReturn> handler, MatchingHelper messageNameMatchingHelper)
         {
-            var ms = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
+            var describer = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
                 messageNameMatchingHelper, handler,
                  null);
-            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(describer.Id, describer.ParameterType, describer.ReturnType, null, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterSubscriber<TParameter, TReturn>(Subscriber<TParameter, TReturn> handler, string messageName, PrefabricatedMatchingMethod messageNameMatching)
         {
-            var ms = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
+            var describer = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
                 GetMessageNameCommonMatchingHelper(messageName, messageNameMatching), handler,
                  null);
-            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(describer.Id, describer.ParameterType, describer.ReturnType, null, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterSubscriber<TParameter, TReturn>(Subscriber<TParameter, TReturn> handler, string messageName)
         {
-            var ms = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
+            var describer = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
                 GetMessageNamePrecisionMatchingHelper(messageName), handler,
                  null);
-            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(describer.Id, describer.ParameterType, describer.ReturnType, null, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterSubscriber<TParameter, TReturn>(Subscriber<TParameter, TReturn> handler)
         {
-            var ms = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
+            var describer = new SubscriberDescriberWithParameterReturn<TParameter, TReturn>(
                 messageNameAllMatchingHelper, handler, null);
-            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter, TReturn>>(describer.Id, describer.ParameterType, describer.ReturnType, null, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         /// <summary>
@@ -361,177 +361,177 @@ namespace PriroTia.Chorus.Framework.LocalMode
         /// </summary>
         public override SubscriberTicket RegisterVoidSubscriber<TParameter>(SubscriberWithProvider<TParameter> handler, MatchingHelper messageNameMatchingHelper, SubscriberBehaviorCollection behaviors)
         {
-            var ms = new SubscriberDescriberWithParameterProvider<TParameter>(
+            var describer = new SubscriberDescriberWithParameterProvider<TParameter>(
                 messageNameMatchingHelper, handler,
                  behaviors);
-            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(describer.Id, describer.ParameterType, describer.ReturnType, behaviors, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterVoidSubscriber<TParameter>(SubscriberWithProvider<TParameter> handler, string messageName, PrefabricatedMatchingMethod messageNameMatching, SubscriberBehaviorCollection behaviors)
         {
-            var ms = new SubscriberDescriberWithParameterProvider<TParameter>(
+            var describer = new SubscriberDescriberWithParameterProvider<TParameter>(
                 GetMessageNameCommonMatchingHelper(messageName, messageNameMatching), handler,
                  behaviors);
-            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(describer.Id, describer.ParameterType, describer.ReturnType, behaviors, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterVoidSubscriber<TParameter>(SubscriberWithProvider<TParameter> handler, string messageName, SubscriberBehaviorCollection behaviors)
         {
-            var ms = new SubscriberDescriberWithParameterProvider<TParameter>(
+            var describer = new SubscriberDescriberWithParameterProvider<TParameter>(
                 GetMessageNamePrecisionMatchingHelper(messageName), handler,
                  behaviors);
-            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(describer.Id, describer.ParameterType, describer.ReturnType, behaviors, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterVoidSubscriber<TParameter>(SubscriberWithProvider<TParameter> handler, SubscriberBehaviorCollection behaviors)
         {
-            var ms = new SubscriberDescriberWithParameterProvider<TParameter>(
+            var describer = new SubscriberDescriberWithParameterProvider<TParameter>(
                 messageNameAllMatchingHelper, handler,
                  behaviors);
-            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(describer.Id, describer.ParameterType, describer.ReturnType, behaviors, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterVoidSubscriber<TParameter>(Subscriber<TParameter> handler, MatchingHelper messageNameMatchingHelper, SubscriberBehaviorCollection behaviors)
         {
-            var ms = new SubscriberDescriberWithParameter<TParameter>(
+            var describer = new SubscriberDescriberWithParameter<TParameter>(
                 messageNameMatchingHelper, handler,
                  behaviors);
-            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(describer.Id, describer.ParameterType, describer.ReturnType, behaviors, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterVoidSubscriber<TParameter>(Subscriber<TParameter> handler, string messageName, PrefabricatedMatchingMethod messageNameMatching, SubscriberBehaviorCollection behaviors)
         {
-            var ms = new SubscriberDescriberWithParameter<TParameter>(
+            var describer = new SubscriberDescriberWithParameter<TParameter>(
                 GetMessageNameCommonMatchingHelper(messageName, messageNameMatching), handler,
                  behaviors);
-            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(describer.Id, describer.ParameterType, describer.ReturnType, behaviors, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterVoidSubscriber<TParameter>(Subscriber<TParameter> handler, string messageName, SubscriberBehaviorCollection behaviors)
         {
-            var ms = new SubscriberDescriberWithParameter<TParameter>(
+            var describer = new SubscriberDescriberWithParameter<TParameter>(
                 GetMessageNamePrecisionMatchingHelper(messageName), handler,
                  behaviors);
-            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(describer.Id, describer.ParameterType, describer.ReturnType, behaviors, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterVoidSubscriber<TParameter>(Subscriber<TParameter> handler, SubscriberBehaviorCollection behaviors)
         {
-            var ms = new SubscriberDescriberWithParameter<TParameter>(
+            var describer = new SubscriberDescriberWithParameter<TParameter>(
                 messageNameAllMatchingHelper, handler,
                  behaviors);
-            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, behaviors, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(describer.Id, describer.ParameterType, describer.ReturnType, behaviors, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterVoidSubscriber<TParameter>(SubscriberWithProvider<TParameter> handler, MatchingHelper messageNameMatchingHelper)
         {
-            var ms = new SubscriberDescriberWithParameterProvider<TParameter>(
+            var describer = new SubscriberDescriberWithParameterProvider<TParameter>(
                 messageNameMatchingHelper, handler,
                  null);
-            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(describer.Id, describer.ParameterType, describer.ReturnType, null, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterVoidSubscriber<TParameter>(SubscriberWithProvider<TParameter> handler, string messageName, PrefabricatedMatchingMethod messageNameMatching)
         {
-            var ms = new SubscriberDescriberWithParameterProvider<TParameter>(
+            var describer = new SubscriberDescriberWithParameterProvider<TParameter>(
                 GetMessageNameCommonMatchingHelper(messageName, messageNameMatching), handler,
                  null);
-            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(describer.Id, describer.ParameterType, describer.ReturnType, null, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterVoidSubscriber<TParameter>(SubscriberWithProvider<TParameter> handler, string messageName)
         {
-            var ms = new SubscriberDescriberWithParameterProvider<TParameter>(
+            var describer = new SubscriberDescriberWithParameterProvider<TParameter>(
                 GetMessageNamePrecisionMatchingHelper(messageName), handler,
                  null);
-            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(describer.Id, describer.ParameterType, describer.ReturnType, null, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterVoidSubscriber<TParameter>(SubscriberWithProvider<TParameter> handler)
         {
-            var ms = new SubscriberDescriberWithParameterProvider<TParameter>(
+            var describer = new SubscriberDescriberWithParameterProvider<TParameter>(
                 messageNameAllMatchingHelper, handler,
                  null);
-            var st = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<SubscriberWithProvider<TParameter>>(describer.Id, describer.ParameterType, describer.ReturnType, null, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterVoidSubscriber<TParameter>(Subscriber<TParameter> handler, MatchingHelper messageNameMatchingHelper)
         {
-            var ms = new SubscriberDescriberWithParameter<TParameter>(
+            var describer = new SubscriberDescriberWithParameter<TParameter>(
                 messageNameMatchingHelper, handler,
                  null);
-            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(describer.Id, describer.ParameterType, describer.ReturnType, null, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterVoidSubscriber<TParameter>(Subscriber<TParameter> handler, string messageName, PrefabricatedMatchingMethod messageNameMatching)
         {
-            var ms = new SubscriberDescriberWithParameter<TParameter>(
+            var describer = new SubscriberDescriberWithParameter<TParameter>(
                 GetMessageNameCommonMatchingHelper(messageName, messageNameMatching), handler,
                  null);
-            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(describer.Id, describer.ParameterType, describer.ReturnType, null, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterVoidSubscriber<TParameter>(Subscriber<TParameter> handler, string messageName)
         {
-            var ms = new SubscriberDescriberWithParameter<TParameter>(
+            var describer = new SubscriberDescriberWithParameter<TParameter>(
                 GetMessageNamePrecisionMatchingHelper(messageName), handler,
                  null);
-            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(describer.Id, describer.ParameterType, describer.ReturnType, null, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         public override SubscriberTicket RegisterVoidSubscriber<TParameter>(Subscriber<TParameter> handler)
         {
-            var ms = new SubscriberDescriberWithParameter<TParameter>(
+            var describer = new SubscriberDescriberWithParameter<TParameter>(
                 messageNameAllMatchingHelper, handler, null);
-            var st = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(ms.Id, ms.ParameterType, ms.ReturnType, null, handler);
-            subscriberCollection.Add(ms);
-            subscriberDictionary.Add(st.Id, ms);
-            return st;
+            var ticket = new SubscriberManagement.SubscriberTicket<Subscriber<TParameter>>(describer.Id, describer.ParameterType, describer.ReturnType, null, handler);
+            subscriberCollection.Add(describer);
+            subscriberDictionary.Add(ticket.Id, describer);
+            return ticket;
         }
 
         /// <summary>
@@ -683,17 +683,17 @@ namespace PriroTia.Chorus.Framework.LocalMode
 
         /// <summary>
         /// Publisher registration adds to publisherCollection before the ticket exists, then
-        /// indexes the describer by Id. The ticket carries md.GenericExecutor, which is what the
+        /// indexes the describer by Id. The ticket carries describer.GenericExecutor, which is what the
         /// caller uses to publish.
         /// </summary>
         public override InteroperationBaseline.PublisherTicket<TParameter, TReturn> RegisterPublisher<TParameter, TReturn>(string messageName, PublisherBehaviorCollection behaviors)
         {
-            var md = new PublisherDescriberWithParameterReturn<TParameter, TReturn>(messageName, behaviors);
-            publisherCollection.Add(md);
-            // The ticket is built from md.Id, so the ticket Id and the dictionary key always
+            var describer = new PublisherDescriberWithParameterReturn<TParameter, TReturn>(messageName, behaviors);
+            publisherCollection.Add(describer);
+            // The ticket is built from describer.Id, so the ticket Id and the dictionary key always
             // agree.
-            var ticket = new PublisherManagement.PublisherTicket<TParameter, TReturn>(md.Id, behaviors, md.GenericExecutor);
-            publisherDictionary.Add(ticket.Id, md);
+            var ticket = new PublisherManagement.PublisherTicket<TParameter, TReturn>(describer.Id, behaviors, describer.GenericExecutor);
+            publisherDictionary.Add(ticket.Id, describer);
             return ticket;
         }
 
@@ -702,10 +702,10 @@ namespace PriroTia.Chorus.Framework.LocalMode
         /// </summary>
         public override InteroperationBaseline.PublisherTicket<TParameter, TReturn> RegisterPublisher<TParameter, TReturn>(string messageName)
         {
-            var md = new PublisherDescriberWithParameterReturn<TParameter, TReturn>(messageName, null);
-            publisherCollection.Add(md);
-            var ticket = new PublisherManagement.PublisherTicket<TParameter, TReturn>(md.Id, null, md.GenericExecutor);
-            publisherDictionary.Add(ticket.Id, md);
+            var describer = new PublisherDescriberWithParameterReturn<TParameter, TReturn>(messageName, null);
+            publisherCollection.Add(describer);
+            var ticket = new PublisherManagement.PublisherTicket<TParameter, TReturn>(describer.Id, null, describer.GenericExecutor);
+            publisherDictionary.Add(ticket.Id, describer);
             return ticket;
         }
 
@@ -728,19 +728,19 @@ namespace PriroTia.Chorus.Framework.LocalMode
         /// </summary>
         public override InteroperationBaseline.PublisherTicket<TParameter> RegisterVoidPublisher<TParameter>(string messageName, PublisherBehaviorCollection behaviors)
         {
-            var md = new PublisherDescriberWithParameter<TParameter>(messageName, behaviors);
-            publisherCollection.Add(md);
-            var ticket = new PublisherManagement.PublisherTicket<TParameter>(md.Id, behaviors, md.GenericExecutor);
-            publisherDictionary.Add(ticket.Id, md);
+            var describer = new PublisherDescriberWithParameter<TParameter>(messageName, behaviors);
+            publisherCollection.Add(describer);
+            var ticket = new PublisherManagement.PublisherTicket<TParameter>(describer.Id, behaviors, describer.GenericExecutor);
+            publisherDictionary.Add(ticket.Id, describer);
             return ticket;
         }
 
         public override InteroperationBaseline.PublisherTicket<TParameter> RegisterVoidPublisher<TParameter>(string messageName)
         {
-            var md = new PublisherDescriberWithParameter<TParameter>(messageName, null);
-            publisherCollection.Add(md);
-            var ticket = new PublisherManagement.PublisherTicket<TParameter>(md.Id, null, md.GenericExecutor);
-            publisherDictionary.Add(ticket.Id, md);
+            var describer = new PublisherDescriberWithParameter<TParameter>(messageName, null);
+            publisherCollection.Add(describer);
+            var ticket = new PublisherManagement.PublisherTicket<TParameter>(describer.Id, null, describer.GenericExecutor);
+            publisherDictionary.Add(ticket.Id, describer);
             return ticket;
         }
 
